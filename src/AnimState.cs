@@ -1,0 +1,9 @@
+/// <summary>
+/// Animation states an animated element can be in.
+/// </summary>
+public enum AnimState
+{
+    idle,
+    focus,
+    rewarded
+}

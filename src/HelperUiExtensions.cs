@@ -1,0 +1,12 @@
+using TMPro;
+
+public static class HelperUiExtensions
+{
+    /// <summary>
+    /// Always localizes; text is used as the localization key.
+    /// </summary>
+    public static void SetLocalizedText(this TextMeshProUGUI textWgt, string text)
+    {
+        HelperUI.SetText(textWgt, text);
+    }
+}

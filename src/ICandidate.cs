@@ -1,0 +1,4 @@
+public interface ICandidate
+{
+	string Name { get; }
+}

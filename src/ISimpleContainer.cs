@@ -1,0 +1,4 @@
+public interface ISimpleContainer
+{
+	T GetInstance<T>() where T : class;
+}

@@ -1,0 +1,42 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class Main : MonoBehaviour
+{
+    private TextMeshProUGUI _fPSText;
+    public float deltaTime;
+
+    private void OnApplicationFocus(bool hasFocus)
+    {
+        if (hasFocus)
+            ScreenHelper.InstallFrameRate();
+    }
+
+    private void OnApplicationPause(bool pauseStatus)
+    {
+        if (pauseStatus)
+            ScreenHelper.DisableFrameRate();
+    }
+
+    /// <summary>
+    /// The cache is released before resources load so lookups don't return objects from a previous
+    /// scene.
+    /// </summary>
+    private void Awake()
+    {
+        GameObjectCache.ReleaseInstance();
+        ResourceManager.Instance.LoadResources();
+    }
+
+    void Start ()
+    {
+        ScreenHelper.Help();
+        GameMainSingleton.instance.initialize();
+        _fPSText = GameObjectCache.Find("FPSText").GetComponent<TextMeshProUGUI>();
+    }
+    
+    void Update () {
+    }
+}
