@@ -34,7 +34,7 @@ public class Analytics : IAnalytics
         var countryName = session.ChosenLevel.Country.Name;
         var levelId = session.ChosenLevel.Level.LevelId;
         var eventData = CandidateToEventData(session.ChosenLevel.Candidate);
-        if (reward.SessionResult.Result == LevelResult.Complete)
+        if (reward.SessionResult.Result == SessionResult.Won)
         {
             var first = false;
             // The id is removed after the first completion, so a later completion reports false.
@@ -107,7 +107,7 @@ public class Analytics : IAnalytics
             ["item"] = itemName
         };
         // Only the amount for the chosen currency is logged.
-        data["cost"] = currency == Currency.Dollar ? cost.Dollars : cost.Voices;
+        data["cost"] = currency == Currency.Dollars ? cost.Dollars : cost.Voices;
         data["currency"] = System.Enum.GetName(typeof(Currency), currency);
         AnalyticsEvent.Custom("purchased", data);
     }
@@ -158,7 +158,7 @@ public class Analytics : IAnalytics
     private void RewardAdBonusSucceed(IAdReward reward, ChosenLevel level)
     {
         // "x2" marks a reward after a win; any other result logs "x1".
-        var reason = reward.SessionResult.Result == LevelResult.Complete ? "x2" : "x1";
+        var reason = reward.SessionResult.Result == SessionResult.Won ? "x2" : "x1";
         RewardingAdVideoCompleted(reason, level.Level.LevelId);
     }
 

@@ -53,7 +53,7 @@ public class Game : SingletonBehaviour<Game>
     /// Pauses the session before showing the count, so the round stays frozen until the count
     /// reaches zero and HideModalViewInPause resumes it.
     /// </summary>
-    public void ShowModalViewInPause(uint lifeTime)
+    public void ShowModalViewInPause(uint lifeTime = 3)
     {
         GamePaused(true);
         _profile.SoundManager.MuteMusic = true;

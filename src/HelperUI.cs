@@ -26,7 +26,7 @@ public static class HelperUI
     /// Maps a numbered item name to its base name, e.g. "Coins_3" gives "Coins", and
     /// "VoicePack_x12000" gives "VoicePack_10000". A name without '_' is returned unchanged.
     /// </summary>
-    public static string UnCountableName(string countable)
+    public static string UnCountableName(this string countable)
     {
         var name = countable;
 
@@ -129,7 +129,7 @@ public static class HelperUI
     /// Pop-ups lock everything else before the new pop-up is enabled; reversing these two steps
     /// would leave the new pop-up locked too.
     /// </summary>
-    public static void ShowPopUp(GameObject obj)
+    public static void ShowPopUp(this GameObject obj)
     {
         var pop = PopUps.SingleOrDefault(item => item == obj);
 
@@ -272,7 +272,7 @@ public static class HelperUI
         }
     }
 
-    public static void HideAll(GameObject obj)
+    public static void HideAll(this GameObject obj)
     {
         EnableAll(obj, false);
     }
@@ -297,7 +297,7 @@ public static class HelperUI
     /// Toggles the GameObject of the first Image, or failing that the first Text, with a matching
     /// name. Only the first match is changed.
     /// </summary>
-    public static void SetGameObjectEnabled(GameObject obj, string name, bool enabled)
+    public static void SetGameObjectEnabled(this GameObject obj, string name, bool enabled)
     {
         var images = obj.GetComponentsInChildren<Image>(true);
         foreach (var im in images)
@@ -320,7 +320,7 @@ public static class HelperUI
         }
     }
 
-    public static void PlayAnimation(GameObject obj, string triggerName)
+    public static void PlayAnimation(this GameObject obj, string triggerName)
     {
         Animator animator = obj.GetComponent<Animator>();
         if (animator != null) animator.SetTrigger(triggerName);
@@ -330,7 +330,7 @@ public static class HelperUI
     /// Toggles only the components, and every match rather than the first, across Image, Text and
     /// TextMeshProUGUI.
     /// </summary>
-    public static void SetEnabled(GameObject obj, string name, bool enabled)
+    public static void SetEnabled(this GameObject obj, string name, bool enabled = true)
     {
         var images = obj.GetComponentsInChildren<Image>(true);
         foreach (var im in images)
@@ -364,7 +364,7 @@ public static class HelperUI
     /// Searches Images, then Texts, Buttons and TMP texts, and returns the first object whose name
     /// matches, or null.
     /// </summary>
-    public static GameObject Find(GameObject obj, string name)
+    public static GameObject Find(this GameObject obj, string name)
     {
         var images = obj.GetComponentsInChildren<Image>(true);
         foreach (var im in images)
@@ -418,7 +418,7 @@ public static class HelperUI
         obj.GetComponent<Button>().onClick.AddGameListener(action);
     }
 
-    public static void SetSprite(GameObject obj, string imageName, string spriteName, Action action = null)
+    public static void SetSprite(this GameObject obj, string imageName, string spriteName, Action action = null)
     {
         var images = obj.GetComponentsInChildren<Image>(true);
         foreach (var im in images)
@@ -436,7 +436,7 @@ public static class HelperUI
     /// The text is localized first; legacy Text is searched before TMP, and only the first match is
     /// set.
     /// </summary>
-    public static void SetText(GameObject obj, string textName, string textValue, bool localized = true)
+    public static void SetText(this GameObject obj, string textName, string textValue, bool localized = true)
     {
         if (localized)
         {

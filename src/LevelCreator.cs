@@ -62,9 +62,8 @@ public class LevelCreator
         {
             for (int j = 0; j < column; j++)
             {
-                // Skip indices are 1-based and built as i * row + j, so they match row-major
-                // numbering only when row equals column.
-                var index = i * row + j;
+                // Skip indices are 1-based and built as i * column + j, the row-major numbering.
+                var index = i * column + j;
                 if (!pointsToSkip.Contains(index + 1))
                 {
                     points.Add(point);

@@ -54,7 +54,7 @@ public class ItemsGrid<T> where T : class {
         var point = new[] { StartPoint, Path1.Last().Point };
         do {
             StartPoint = GetRandomPoint();
-        } while (!point.Contains(StartPoint));
+        } while (point.Contains(StartPoint));
         Path2 = GenerateEmptyPath(durationLimitMs * random2, initialDurationMs, regressionMs);
 
         // Targets go on the path ends before filling, so the filler skips those cells.

@@ -208,7 +208,7 @@ public class MysteryBoxDefinition
     /// <summary>
     /// Only these four content kinds count as good for the player.
     /// </summary>
-    public bool IsGood => Content == MysteryBoxContent.Voices || Content == MysteryBoxContent.OwnCandidate || Content == MysteryBoxContent.OwnCandidateBoost || Content == MysteryBoxContent.SpeedDownTimeBoost;
+    public bool IsGood => Content == MysteryBoxContent.AddVoice || Content == MysteryBoxContent.OwnCandidate || Content == MysteryBoxContent.OwnCandidateBoost || Content == MysteryBoxContent.SpeedDownTimeBoost;
 }
 
 [Serializable]

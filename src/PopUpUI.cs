@@ -220,7 +220,7 @@ public class PopUpUI : View
 
 		foreach (var obj in _objs)
 		{
-			Destroy(obj);
+			UnityEngine.Object.Destroy(obj);
 		}
 		_objs.Clear();
 

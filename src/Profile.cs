@@ -159,7 +159,7 @@ public class Profile
 
     void Purhased(ItemPack itemPack, PurchaseResult purchaseResult, Currency currency)
     {
-        if (purchaseResult != PurchaseResult.Ok || currency == Currency.Goodwill)
+        if (purchaseResult != PurchaseResult.Success || currency == Currency.Goodwill)
         {
             return;
         }

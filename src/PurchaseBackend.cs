@@ -93,7 +93,7 @@ public class PurchaseBackend : IStoreListener
     {
         var itemName = e.purchasedProduct.definition.id;
 
-        if (!ExecuteCallback(itemName, PurchaseResult.Ok))
+        if (!ExecuteCallback(itemName, PurchaseResult.Success))
         {
             var item = _profile.PersistentData.ItemPacks.Single(itemPack => itemPack.Name == itemName);
             _profile.Store.MakePresent(item, true);

@@ -14,7 +14,7 @@ public static class ResourcesExtensions
     PutSpriteToImage(image, spriteName, action);
   }
 
-  public static void PutSpriteToImage(Image image, string spriteName, Action action = null)
+  public static void PutSpriteToImage(this Image image, string spriteName, Action action = null)
   {
     var resourceManager = StaticSingleton<ResourceManager>.Instance;
     // The sprite may arrive after the image is destroyed, so the callback checks first; the action

@@ -268,7 +268,7 @@ public class Roulette : MonoBehaviour
         Game.instance._profile.Store.Purchased -= onPurchased;
 
         // On failure, or if setupRoulette has not run yet, only the UI is enabled again.
-        if (result == PurchaseResult.Ok && Session != null && Reward != null)
+        if (result == PurchaseResult.Success && Session != null && Reward != null)
         {
             Game.instance._profile.SoundManager.PlaySound(SoundType.RoulettePressButton);
             if (tryNumber< tryCosts.Count-1)

@@ -66,7 +66,7 @@ public class ScrollContentSimple : MonoBehaviour
     /// <summary>
     /// The index argument is not used.
     /// </summary>
-    public void SetupScroll(List<GameObject> objects, int index )
+    public void SetupScroll(List<GameObject> objects, int index = 0)
     {
         DeleteItems();
         

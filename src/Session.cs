@@ -364,8 +364,8 @@ public class Session : ISession, ISessionController, ICikInfo, IDisposable
       // The result is computed and stored only when someone is subscribed to SessionFinished.
       var winning = IsWinningCondition();
       Result = winning
-        ? SessionResult.Success
-        : SessionResult.Failure;
+        ? SessionResult.Won
+        : SessionResult.Lose;
       SessionFinished(Result.Value);
     }
   }

@@ -63,8 +63,7 @@ public class Settings : SingletonBehaviour<Settings> {
 
     public void SetEnable(bool enable)
     {
-        // This passes the MonoBehaviour's enabled field, not the enable argument.
-        SetInteractable(enabled);
+        SetInteractable(enable);
         SettingsCanvas.gameObject.SetActive(enable);
     }
 

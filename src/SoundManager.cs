@@ -239,7 +239,7 @@ public class SoundManager : ISoundManager
             // The music is cut at once so the win or lose sting is not played over the round
             // music.
             StopMusic(true);
-            PlaySound(reward.SessionResult.Result == SessionResult.Win
+            PlaySound(reward.SessionResult.Result == SessionResult.Won
                 ? SoundType.WinGameMusic
                 : SoundType.LoseGameMusic);
         };

@@ -19,5 +19,18 @@ public enum SoundType
     BadAnswerTouch,
     Success,
     Bridge,
-    LeveEndShteandMusic
+    LeveEndShteandMusic,
+    MeGood,
+    MeBad,
+    BoostPick,
+    DebuffPick,
+    Timer,
+    Button,
+    Booster,
+    Carousel,
+    Gift,
+    RoulettePressButton,
+    RouletteInstantWin,
+    RouletteGetVotes,
+    RouletteTic
 }

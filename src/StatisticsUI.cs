@@ -32,14 +32,14 @@ public class StatisticsUI : View
     /// <summary>
     /// These fields are looked up under the GameLoseCanvas object and not under the view root.
     /// </summary>
-    [Bind("GameLoseCanvas")] private Image _gameLoseCandidateImage;
-    [Bind("GameLoseCanvas")] private TextMeshProUGUI _gameLoseFilledlText;
-    [Bind("GameLoseCanvas")] private TextMeshProUGUI _gameRewardSaveRewardText;
-    [Bind("GameLoseCanvas")] private Image _gameLoseScreenFilledImage;
-    [Bind("GameLoseCanvas")] private GameObject _gameRewardInfoText;
-    [Bind("GameLoseCanvas")] private GameObject _gameRewardEnableButton;
-    [Bind("GameLoseCanvas")] private GameObject _gameRewardDisableButton;
-    [Bind("GameLoseCanvas")] private GameObject _gameRewardPlace;
+    [Bind(root: "GameLoseCanvas")] private Image _gameLoseCandidateImage;
+    [Bind(root: "GameLoseCanvas")] private TextMeshProUGUI _gameLoseFilledlText;
+    [Bind(root: "GameLoseCanvas")] private TextMeshProUGUI _gameRewardSaveRewardText;
+    [Bind(root: "GameLoseCanvas")] private Image _gameLoseScreenFilledImage;
+    [Bind(root: "GameLoseCanvas")] private GameObject _gameRewardInfoText;
+    [Bind(root: "GameLoseCanvas")] private GameObject _gameRewardEnableButton;
+    [Bind(root: "GameLoseCanvas")] private GameObject _gameRewardDisableButton;
+    [Bind(root: "GameLoseCanvas")] private GameObject _gameRewardPlace;
 
     [Bind] private GameObject _gameObjMysteryPlace;
     [Bind] private GameObject _gameObjFirstPlace;
@@ -233,11 +233,11 @@ public class StatisticsUI : View
 
 		_gameui.SetupCountriesView(session.ChosenLevel.Country.Country);
 
-        // Stays null unless the result is Win or Lose. ShowPopUp below then receives
+        // Stays null unless the result is Won or Lose. ShowPopUp below then receives
         // parent.gameObject, which needs a non-null parent.
         Canvas parent = null;
 
-		if (reward.SessionResult.Result == SessionResult.Win)
+		if (reward.SessionResult.Result == SessionResult.Won)
         {
 			GameObject panel = null;
 
@@ -248,7 +248,7 @@ public class StatisticsUI : View
             _gameWinFirstly.gameObject.SetActive(true);
             _gameWinSecondly.gameObject.SetActive(true);
 
-			// Win with the level completed uses the "firstly" panel with the carousel. Any other
+			// Won with the level completed uses the "firstly" panel with the carousel. Any other
 			// win uses the "secondly" panel with a plain bonus and Continue.
 			if (reward.SessionResult.LevelCompleted)
 			{

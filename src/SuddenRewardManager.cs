@@ -75,7 +75,7 @@ public class SuddenRewardManager : ISuddenRewardManager
         if (!_persistentData.EnableOneTimeOffer)
             return;
 
-        if (result == SessionResult.Win)
+        if (result == SessionResult.Won)
         {
             // A win only marks the offer as shown. It neither counts as a loss nor runs the
             // callback.

@@ -1,0 +1,9 @@
+/// <summary>
+/// Kinds of background music.
+/// </summary>
+public enum MusicType
+{
+    Menu,
+    Session,
+    LastChance
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// The outcome of a round.
+/// </summary>
+public enum SessionResult
+{
+    Won,
+    Lose
+}
