@@ -2,6 +2,8 @@
 // from Resources ("Localization/<code>", i.e. Resources/Localization/<code>.txt, one key=value a line,
 // split on the first '='; empty lines and lines starting with '#' are skipped) and answers GetTextValue
 // from it (null for a key it does not hold). The device culture is CultureInfo.CurrentUICulture.
+// As in the package, the manager is a behaviour on its own object kept across scene loads, so it is
+// gone (HasInstance false) once that object is destroyed.
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
@@ -20,7 +22,7 @@ namespace SmartLocalization
         public string languageCode { get; }
     }
 
-    public class LanguageManager
+    public class LanguageManager : MonoBehaviour
     {
         private static LanguageManager _instance;
 
@@ -30,8 +32,20 @@ namespace SmartLocalization
         {
         }
 
-        /// <summary>The one manager, made at first use.</summary>
-        public static LanguageManager Instance => _instance ?? (_instance = new LanguageManager());
+        /// <summary>The one manager, made at first use (and again after its object is destroyed).</summary>
+        public static LanguageManager Instance
+        {
+            get
+            {
+                if (_instance == null)
+                {
+                    var gameObject = new GameObject("LanguageManager");
+                    DontDestroyOnLoad(gameObject);
+                    _instance = gameObject.AddComponent<LanguageManager>();
+                }
+                return _instance;
+            }
+        }
 
         public static bool HasInstance => _instance != null;
 
