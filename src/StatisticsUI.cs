@@ -289,7 +289,7 @@ public class StatisticsUI : View
 				HelperUI.SetText(panel, "LevelResultText", "Statistics.Win.Result");
 				string levelId = _profile.LocalizationManager.GetLocalizedString("MainGameplay.LevelId");
 				levelId = String.Format(levelId, session.ChosenLevel.RealLevelIdx() + 1);
-				HelperUI.SetText(panel, "LevelIdText", levelId);
+				HelperUI.SetText(panel, "LevelIdText", levelId, false);
 
 				HelperUI.SetSprite(panel, "GameSecondWinCandidateImage", session.ChosenLevel.Candidate.Name);
 
