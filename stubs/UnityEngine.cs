@@ -122,7 +122,9 @@ namespace UnityEngine
                 return null;
             }
 
-            var operation = new AsyncOperation();
+            // Nothing to read from disk: the scene is loaded at once and waits for its activation
+            // on the next frame, where the engine's progress stands at 0.9.
+            var operation = new AsyncOperation { _progress = 0.9f };
             _sceneLoads.Add(new KeyValuePair<string, AsyncOperation>(name, operation));
             return operation;
         }
@@ -1098,7 +1100,7 @@ namespace UnityEngine
     {
         private Action<AsyncOperation> _completed;
         private bool _isDone;
-        private float _progress;
+        internal float _progress;
 
         public bool isDone => _isDone;
 
