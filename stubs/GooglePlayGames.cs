@@ -27,6 +27,14 @@ namespace GooglePlayGames
             return _platform;
         }
 
+        /// <summary>Stand-in only: as on a new device: no platform active, nobody signed in, no scores kept.</summary>
+        public static void Reset()
+        {
+            Social.Active = null;
+            _platform._localUser.authenticated = false;
+            _platform._bestScores.Clear();
+        }
+
         /// <summary>Stand-in only: the best score kept for that leaderboard id, or null when none was reported.</summary>
         public static long? BestScore(string leaderboardId)
         {
@@ -59,7 +67,7 @@ namespace GooglePlayGames
 
         private class LocalUser : ILocalUser
         {
-            public bool authenticated { get; private set; }
+            public bool authenticated { get; set; }
 
             public void Authenticate(Action<bool> callback)
             {
