@@ -123,7 +123,6 @@ public class Profile
         SessionManager.SessionFinished += (session, reward) =>
         {
             Analytics.LevelFinished(session, reward);
-            CountLoses(session, reward);
             ScreenHelper.EnableScreenSleep();
         };
 
@@ -164,18 +163,5 @@ public class Profile
             return;
         }
         Analytics.StoreItemBought(itemPack.Name, itemPack.Cost, currency);
-    }
-
-    void CountLoses(ISession session, IAdReward reward)
-    {
-        if (reward.SessionResult.Result != SessionResult.Lose)
-        {
-            return;
-        }
-
-        using (var s = GetSaver())
-        {
-            s.Set(ref GameStatData.LosesCount, GameStatData.LosesCount + 1);
-        }
     }
 }
