@@ -1,0 +1,136 @@
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+public class RewardsTests
+{
+    /// <summary>
+    /// A new player with the tutorial off and Mexico's first candidate unlocked, on Mexico's first level.
+    /// </summary>
+    static Profile NewPlayerOnFirstLevel()
+    {
+        var profile = TestGame.NewProfile();
+        profile.GameStatData.TutorialOff = true;
+        profile.SaveGameStatData();
+        StaticSingleton<ResourceManager>.ReleaseInstance();
+        profile = ResourceManager.Instance.Profile;
+        profile.Store.BuyInVoices(profile.CandidateManager.GetCandidateOpeningItemPackForCountry("Nueto", "Mexico"));
+        profile.LevelManager.ChooseLevel("Mexico", "Nueto", 0);
+        return profile;
+    }
+
+    /// <summary>
+    /// Starts a round and lets its clock run out without a tap.
+    /// </summary>
+    static void PlayRoundWithoutTaps(Profile profile)
+    {
+        profile.SessionManager.Start();
+        while (profile.SessionManager.State == SessionState.Started)
+        {
+            profile.SessionManager.Session.Update(100);
+        }
+    }
+
+    [Fact]
+    public void LostRoundBringsLastChanceWhoseFirstItemWinsTheLevel()
+    {
+        var profile = NewPlayerOnFirstLevel();
+        ILastChanceReward lastChance = null;
+        IAdReward reward = null;
+        profile.SessionManager.LastChanceActivated += (session, item) => lastChance = item;
+        profile.SessionManager.SessionFinished += (session, result) => reward = result;
+
+        PlayRoundWithoutTaps(profile);
+        Assert.Equal(SessionState.LastChance, profile.SessionManager.State);
+        Assert.Null(reward);
+
+        var item = lastChance.GetItem();
+        Assert.Equal(LastChanceItem.InstantWin, item);
+        lastChance.ApplyItem(item);
+
+        Assert.Equal(SessionResult.Won, reward.SessionResult.Result);
+        Assert.True(reward.SessionResult.LevelCompleted);
+        Assert.True(profile.LevelManager.GetLastChosenLevel().Level.IsCompleted);
+        // The win refills the draw with a new set that holds one InstantWin.
+        Assert.Equal(profile.PersistentData.VeryLastChanceSetSize, profile.GameStatData.LastChanceContent.Count);
+        Assert.Single(profile.GameStatData.LastChanceContent, LastChanceItem.InstantWin);
+    }
+
+    [Fact]
+    public void CancelledLastChanceLeavesTheRoundLost()
+    {
+        var profile = NewPlayerOnFirstLevel();
+        IAdReward reward = null;
+        profile.SessionManager.LastChanceActivated += (session, lastChance) => lastChance.Cancel();
+        profile.SessionManager.SessionFinished += (session, result) => reward = result;
+
+        PlayRoundWithoutTaps(profile);
+
+        Assert.Equal(SessionState.Finished, profile.SessionManager.State);
+        Assert.Equal(SessionResult.Lose, reward.SessionResult.Result);
+        Assert.False(profile.LevelManager.GetLastChosenLevel().Level.IsCompleted);
+    }
+
+    [Fact]
+    public void CarouselPathsStartOnDifferentCellsAndEndOnTheirTargets()
+    {
+        var profile = TestGame.NewProfile();
+        var items = profile.PersistentData.PostLevelCarouselItems;
+        var placed = new List<CarouselItem>();
+        var grid = new ItemsGrid<CarouselItem>(items, true) { TargetElement1 = items[3], TargetElement2 = items[0] };
+        grid.ElementSet += (item, row, col) => placed.Add(item);
+
+        grid.Generate(2500, 50, 15);
+
+        Assert.NotEqual(grid.Path1[0].Point, grid.Path2[0].Point);
+        Assert.NotEqual(grid.Path1.Last().Point, grid.Path2[0].Point);
+        Assert.Same(items[3], grid.Path1.Last().Element);
+        Assert.Same(items[0], grid.Path2.Last().Element);
+        Assert.True(placed.ToHashSet().SetEquals(items) && placed.Count == 9);
+    }
+
+    [Fact]
+    public void OneTimeOfferFollowsCountedLossesAndIsPresentedAfterTheVideo()
+    {
+        var profile = NewPlayerOnFirstLevel();
+        var offers = profile.SuddenRewardManager;
+        profile.SessionManager.LastChanceActivated += (session, lastChance) => lastChance.Cancel();
+        // As the game joins them when a round finishes.
+        profile.SessionManager.SessionFinished += (session, reward) => offers.FinishSessionRequest(reward.SessionResult.Result, () => { });
+
+        for (var loss = 1; loss < profile.PersistentData.OneTimeOfferLostSessionCount; loss++)
+        {
+            PlayRoundWithoutTaps(profile);
+            Assert.False(offers.IsOneTimeOfferActive);
+        }
+        PlayRoundWithoutTaps(profile);
+        Assert.True(offers.IsOneTimeOfferActive);
+        Assert.False(offers.OneTimeOfferShown);
+        Assert.Equal(profile.PersistentData.OneTimeOfferLostSessionCount, profile.GameStatData.LosesCount);
+
+        var voices = profile.AccountManager.Voices;
+        offers.ConsumeOneTimeOffer(profile.PersistentData.OneTimeOfferItemPack);
+
+        Assert.Equal(voices + profile.PersistentData.OneTimeOfferItemPack.Voices, profile.AccountManager.Voices);
+        Assert.False(offers.IsOneTimeOfferActive);
+        Assert.True(offers.OneTimeOfferShown);
+    }
+
+    [Fact]
+    public void CarouselAfterFirstWinHoldsTheLevelItemsTheStoreCanProcess()
+    {
+        var profile = NewPlayerOnFirstLevel();
+        IAdReward reward = null;
+        profile.SessionManager.SessionFinished += (session, result) => reward = result;
+        profile.SessionManager.Start();
+        var round = (ISessionController)profile.SessionManager.Session;
+        round.SetScore(profile.SessionManager.Session.ChosenLevel.Level.Level.WinVotersCount);
+        round.FinishSession();
+
+        var items = profile.SuddenRewardManager.GetCarouselItems(reward.SessionResult);
+
+        Assert.True(reward.SessionResult.LevelCompleted);
+        Assert.Equal(profile.PersistentData.PostLevelCarouselItems, items);
+        Assert.All(items, item => Assert.True(profile.Store.CanBeProcessed(item.Item)));
+    }
+}
