@@ -1,0 +1,158 @@
+using System;
+using System.Linq;
+using Xunit;
+
+public class PlayingTests
+{
+    /// <summary>
+    /// A new player past the tutorial who has unlocked Mexico's first candidate.
+    /// </summary>
+    static Profile NewPlayer()
+    {
+        var profile = TestGame.NewProfile();
+        foreach (TutorialStage stage in Enum.GetValues(typeof(TutorialStage)))
+        {
+            profile.Tutorial.StartStage(stage);
+            profile.Tutorial.CompleteCurrentStage();
+        }
+        profile.Store.BuyInVoices(profile.CandidateManager.GetCandidateOpeningItemPackForCountry("Nueto", "Mexico"));
+        return profile;
+    }
+
+    /// <summary>
+    /// Chooses the candidate's first open level in Mexico and starts the round, as the level menu does.
+    /// </summary>
+    static ISession StartLevel(Profile profile)
+    {
+        var country = profile.CandidateManager.GetCandidate("Nueto").GetCountry("Mexico");
+        profile.LevelManager.ChooseLevel("Mexico", "Nueto", country.FirstIncompleted.LevelId);
+        profile.SessionManager.Start();
+        return profile.SessionManager.Session;
+    }
+
+    static IVoter[] VotersOnBoard(ISession session)
+    {
+        return session.CikInfo.Cells.Select(cell => cell.Content).OfType<IVoter>().ToArray();
+    }
+
+    /// <summary>
+    /// Runs the round in 100 ms steps while it is started, tapping the own voters on the board if asked.
+    /// </summary>
+    static void Play(ISessionManager manager, bool tapOwnVoters)
+    {
+        var session = manager.Session;
+        for (int i = 0; i < 10000 && manager.State == SessionState.Started; i++)
+        {
+            session.Update(100);
+            foreach (var cell in session.CikInfo.Cells)
+            {
+                // The cell is read at the tap, as the cell's view does: a finished round has cleared it.
+                if (tapOwnVoters && cell.Content is IVoter voter && voter.Candidate == session.CikInfo.OurCandidate)
+                {
+                    voter.ShootOnce();
+                }
+            }
+        }
+    }
+
+    [Fact]
+    public void TappingEveryOwnVoterWinsMexicosFirstLevelAndCompletesIt()
+    {
+        var profile = NewPlayer();
+        var session = StartLevel(profile);
+        var level = session.ChosenLevel.Level;
+
+        Play(profile.SessionManager, tapOwnVoters: true);
+
+        var score = session.CikInfo.Statistics.Score;
+        Assert.Equal(SessionState.Finished, profile.SessionManager.State);
+        Assert.Equal(SessionResult.Won, session.Result);
+        Assert.True(score >= level.Level.WinVotersCount);
+        Assert.True(level.IsCompleted);
+        Assert.Equal(score, level.Score);
+        Assert.Equal(score, profile.GameStatData.EarnedVoices.IntValue);
+    }
+
+    [Fact]
+    public void TappingNothingLosesWhenTheClockEnds()
+    {
+        var profile = NewPlayer();
+        var session = StartLevel(profile);
+
+        Play(profile.SessionManager, tapOwnVoters: false);
+
+        Assert.Equal(SessionState.LastChance, profile.SessionManager.State);
+        Assert.Equal(SessionResult.Lose, session.Result);
+        Assert.Equal(session.CikInfo.LevelDuration, session.MainTimer.Time);
+        Assert.False(session.ChosenLevel.Level.IsCompleted);
+    }
+
+    [Fact]
+    public void ABoostTakesOneFromTheCountAndItsCorruptionerTurnsARivalsVoterToOurs()
+    {
+        var profile = NewPlayer();
+        var session = StartLevel(profile);
+        IVoter rival = null;
+        while (rival == null && profile.SessionManager.State == SessionState.Started)
+        {
+            session.Update(100);
+            rival = VotersOnBoard(session).FirstOrDefault(voter => voter.Candidate != session.CikInfo.OurCandidate);
+        }
+
+        Assert.NotNull(session.ApplyCorruptioner("BoostGoldBribeCIK"));
+        session.Update(20);
+
+        Assert.Equal(0, profile.BoostManager.AllBoosts.Single(boost => boost.Name == "BoostGoldBribeCIK").Count.IntValue);
+        Assert.Same(session.CikInfo.OurCandidate, rival.Candidate);
+    }
+
+    [Fact]
+    public void AMysteryBoxsContentIsAppliedToTheRound()
+    {
+        var profile = NewPlayer();
+        profile.SessionManager.SessionCreated += created => created.Wave.WaveContentGoingToGenerate +=
+            generator => generator.AddMysteryBox(0, MysteryBoxContent.OwnCandidate, 5, "OwnCandidate");
+        var session = StartLevel(profile);
+
+        var box = session.CikInfo.Cells.Select(cell => cell.Content).OfType<IMysteryBox>().Single();
+        box.Apply();
+
+        Assert.Equal(5, session.CikInfo.Statistics.Score);
+        Assert.DoesNotContain(box, session.CikInfo.Cells.Select(cell => cell.Content));
+    }
+
+    [Fact]
+    public void PauseStopsTheClockAndResumeLetsItGoOn()
+    {
+        var profile = NewPlayer();
+        var session = StartLevel(profile);
+        session.Update(1000);
+
+        profile.SessionManager.Pause();
+        session.Update(1000);
+        Assert.Equal(SessionState.Paused, profile.SessionManager.State);
+        Assert.Equal(1000u, session.MainTimer.Time);
+
+        profile.SessionManager.Resume();
+        session.Update(1000);
+        Assert.Equal(SessionState.Started, profile.SessionManager.State);
+        Assert.Equal(2000u, session.MainTimer.Time);
+    }
+
+    [Fact]
+    public void WinningMexicosLastLevelOpensAfghanistan()
+    {
+        var profile = NewPlayer();
+        var country = profile.CandidateManager.GetCandidate("Nueto").GetCountry("Mexico");
+        country.LevelStats.Take(country.LevelStats.Count - 1).ToList().ForEach(level => level.IsCompleted = true);
+        CountrySetting opened = null;
+        profile.SessionManager.NewCountryOpened += (next, candidate) => opened = next;
+        StartLevel(profile);
+
+        Play(profile.SessionManager, tapOwnVoters: true);
+
+        Assert.True(country.Completed);
+        Assert.Equal("Afghanistan", opened.Name);
+        Assert.Equal(new[] { "Mexico", "Afghanistan" }, profile.GameStatData.OpenedCountries);
+    }
+}
