@@ -1,24 +1,8 @@
-using System;
 using System.Linq;
 using Xunit;
 
 public class PlayingTests
 {
-    /// <summary>
-    /// A new player past the tutorial who has unlocked Mexico's first candidate.
-    /// </summary>
-    static Profile NewPlayer()
-    {
-        var profile = TestGame.NewProfile();
-        foreach (TutorialStage stage in Enum.GetValues(typeof(TutorialStage)))
-        {
-            profile.Tutorial.StartStage(stage);
-            profile.Tutorial.CompleteCurrentStage();
-        }
-        profile.Store.BuyInVoices(profile.CandidateManager.GetCandidateOpeningItemPackForCountry("Nueto", "Mexico"));
-        return profile;
-    }
-
     /// <summary>
     /// Chooses the candidate's first open level in Mexico and starts the round, as the level menu does.
     /// </summary>
@@ -35,34 +19,14 @@ public class PlayingTests
         return session.CikInfo.Cells.Select(cell => cell.Content).OfType<IVoter>().ToArray();
     }
 
-    /// <summary>
-    /// Runs the round in 100 ms steps while it is started, tapping the own voters on the board if asked.
-    /// </summary>
-    static void Play(ISessionManager manager, bool tapOwnVoters)
-    {
-        var session = manager.Session;
-        for (int i = 0; i < 10000 && manager.State == SessionState.Started; i++)
-        {
-            session.Update(100);
-            foreach (var cell in session.CikInfo.Cells)
-            {
-                // The cell is read at the tap, as the cell's view does: a finished round has cleared it.
-                if (tapOwnVoters && cell.Content is IVoter voter && voter.Candidate == session.CikInfo.OurCandidate)
-                {
-                    voter.ShootOnce();
-                }
-            }
-        }
-    }
-
     [Fact]
     public void TappingEveryOwnVoterWinsMexicosFirstLevelAndCompletesIt()
     {
-        var profile = NewPlayer();
+        var profile = TestGame.NewPlayer();
         var session = StartLevel(profile);
         var level = session.ChosenLevel.Level;
 
-        Play(profile.SessionManager, tapOwnVoters: true);
+        TestGame.Play(profile.SessionManager, tapOwnVoters: true);
 
         var score = session.CikInfo.Statistics.Score;
         Assert.Equal(SessionState.Finished, profile.SessionManager.State);
@@ -76,10 +40,10 @@ public class PlayingTests
     [Fact]
     public void TappingNothingLosesWhenTheClockEnds()
     {
-        var profile = NewPlayer();
+        var profile = TestGame.NewPlayer();
         var session = StartLevel(profile);
 
-        Play(profile.SessionManager, tapOwnVoters: false);
+        TestGame.Play(profile.SessionManager, tapOwnVoters: false);
 
         Assert.Equal(SessionState.LastChance, profile.SessionManager.State);
         Assert.Equal(SessionResult.Lose, session.Result);
@@ -90,7 +54,7 @@ public class PlayingTests
     [Fact]
     public void ABoostTakesOneFromTheCountAndItsCorruptionerTurnsARivalsVoterToOurs()
     {
-        var profile = NewPlayer();
+        var profile = TestGame.NewPlayer();
         var session = StartLevel(profile);
         IVoter rival = null;
         while (rival == null && profile.SessionManager.State == SessionState.Started)
@@ -109,7 +73,7 @@ public class PlayingTests
     [Fact]
     public void AMysteryBoxsContentIsAppliedToTheRound()
     {
-        var profile = NewPlayer();
+        var profile = TestGame.NewPlayer();
         profile.SessionManager.SessionCreated += created => created.Wave.WaveContentGoingToGenerate +=
             generator => generator.AddMysteryBox(0, MysteryBoxContent.OwnCandidate, 5, "OwnCandidate");
         var session = StartLevel(profile);
@@ -124,7 +88,7 @@ public class PlayingTests
     [Fact]
     public void PauseStopsTheClockAndResumeLetsItGoOn()
     {
-        var profile = NewPlayer();
+        var profile = TestGame.NewPlayer();
         var session = StartLevel(profile);
         session.Update(1000);
 
@@ -142,14 +106,14 @@ public class PlayingTests
     [Fact]
     public void WinningMexicosLastLevelOpensAfghanistan()
     {
-        var profile = NewPlayer();
+        var profile = TestGame.NewPlayer();
         var country = profile.CandidateManager.GetCandidate("Nueto").GetCountry("Mexico");
         country.LevelStats.Take(country.LevelStats.Count - 1).ToList().ForEach(level => level.IsCompleted = true);
         CountrySetting opened = null;
         profile.SessionManager.NewCountryOpened += (next, candidate) => opened = next;
         StartLevel(profile);
 
-        Play(profile.SessionManager, tapOwnVoters: true);
+        TestGame.Play(profile.SessionManager, tapOwnVoters: true);
 
         Assert.True(country.Completed);
         Assert.Equal("Afghanistan", opened.Name);

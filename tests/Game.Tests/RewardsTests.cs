@@ -4,43 +4,22 @@ using Xunit;
 
 public class RewardsTests
 {
-    /// <summary>
-    /// A new player with the tutorial off and Mexico's first candidate unlocked, on Mexico's first level.
-    /// </summary>
-    static Profile NewPlayerOnFirstLevel()
-    {
-        var profile = TestGame.NewProfile();
-        profile.GameStatData.TutorialOff = true;
-        profile.SaveGameStatData();
-        StaticSingleton<ResourceManager>.ReleaseInstance();
-        profile = ResourceManager.Instance.Profile;
-        profile.Store.BuyInVoices(profile.CandidateManager.GetCandidateOpeningItemPackForCountry("Nueto", "Mexico"));
-        profile.LevelManager.ChooseLevel("Mexico", "Nueto", 0);
-        return profile;
-    }
-
-    /// <summary>
-    /// Starts a round and lets its clock run out without a tap.
-    /// </summary>
-    static void PlayRoundWithoutTaps(Profile profile)
+    static void LoseRound(Profile profile)
     {
         profile.SessionManager.Start();
-        while (profile.SessionManager.State == SessionState.Started)
-        {
-            profile.SessionManager.Session.Update(100);
-        }
+        TestGame.Play(profile.SessionManager, tapOwnVoters: false);
     }
 
     [Fact]
     public void LostRoundBringsLastChanceWhoseFirstItemWinsTheLevel()
     {
-        var profile = NewPlayerOnFirstLevel();
+        var profile = TestGame.NewPlayer();
         ILastChanceReward lastChance = null;
         IAdReward reward = null;
         profile.SessionManager.LastChanceActivated += (session, item) => lastChance = item;
         profile.SessionManager.SessionFinished += (session, result) => reward = result;
 
-        PlayRoundWithoutTaps(profile);
+        LoseRound(profile);
         Assert.Equal(SessionState.LastChance, profile.SessionManager.State);
         Assert.Null(reward);
 
@@ -59,12 +38,12 @@ public class RewardsTests
     [Fact]
     public void CancelledLastChanceLeavesTheRoundLost()
     {
-        var profile = NewPlayerOnFirstLevel();
+        var profile = TestGame.NewPlayer();
         IAdReward reward = null;
         profile.SessionManager.LastChanceActivated += (session, lastChance) => lastChance.Cancel();
         profile.SessionManager.SessionFinished += (session, result) => reward = result;
 
-        PlayRoundWithoutTaps(profile);
+        LoseRound(profile);
 
         Assert.Equal(SessionState.Finished, profile.SessionManager.State);
         Assert.Equal(SessionResult.Lose, reward.SessionResult.Result);
@@ -92,7 +71,7 @@ public class RewardsTests
     [Fact]
     public void OneTimeOfferFollowsCountedLossesAndIsPresentedAfterTheVideo()
     {
-        var profile = NewPlayerOnFirstLevel();
+        var profile = TestGame.NewPlayer();
         var offers = profile.SuddenRewardManager;
         profile.SessionManager.LastChanceActivated += (session, lastChance) => lastChance.Cancel();
         // As the game joins them when a round finishes.
@@ -100,10 +79,10 @@ public class RewardsTests
 
         for (var loss = 1; loss < profile.PersistentData.OneTimeOfferLostSessionCount; loss++)
         {
-            PlayRoundWithoutTaps(profile);
+            LoseRound(profile);
             Assert.False(offers.IsOneTimeOfferActive);
         }
-        PlayRoundWithoutTaps(profile);
+        LoseRound(profile);
         Assert.True(offers.IsOneTimeOfferActive);
         Assert.False(offers.OneTimeOfferShown);
         Assert.Equal(profile.PersistentData.OneTimeOfferLostSessionCount, profile.GameStatData.LosesCount);
@@ -119,13 +98,10 @@ public class RewardsTests
     [Fact]
     public void CarouselAfterFirstWinHoldsTheLevelItemsTheStoreCanProcess()
     {
-        var profile = NewPlayerOnFirstLevel();
+        var profile = TestGame.NewPlayer();
         IAdReward reward = null;
         profile.SessionManager.SessionFinished += (session, result) => reward = result;
-        profile.SessionManager.Start();
-        var round = (ISessionController)profile.SessionManager.Session;
-        round.SetScore(profile.SessionManager.Session.ChosenLevel.Level.Level.WinVotersCount);
-        round.FinishSession();
+        TestGame.FinishRound(profile, profile.LevelManager.GetLastChosenLevel().Level.Level.WinVotersCount);
 
         var items = profile.SuddenRewardManager.GetCarouselItems(reward.SessionResult);
 

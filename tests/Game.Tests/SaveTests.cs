@@ -7,18 +7,8 @@ public class SaveTests
     [Fact]
     public void ProgressMadeInTheGameIsThereAgainInANewProfile()
     {
-        var profile = TestGame.NewProfile();
-        profile.Store.BuyInVoices(profile.CandidateManager.GetCandidateOpeningItemPackForCountry("Nueto", "Mexico"));
-        foreach (TutorialStage stage in Enum.GetValues(typeof(TutorialStage)))
-        {
-            profile.Tutorial.StartStage(stage);
-            profile.Tutorial.CompleteCurrentStage();
-        }
-        var level = profile.LevelManager.ChooseLevel("Mexico", "Nueto", 0);
-        profile.SessionManager.Start();
-        var session = (ISessionController)profile.SessionManager.Session;
-        session.SetScore(level.Level.Level.WinVotersCount);
-        session.FinishSession();
+        var profile = TestGame.NewPlayer();
+        TestGame.FinishRound(profile, profile.LevelManager.GetLastChosenLevel().Level.Level.WinVotersCount);
         profile.BoostManager.ConsumeBoost("BoostGoldBribeCIK");
         profile.SoundManager.AllowSounds = false;
         TestGame.RunFrames(1);

@@ -20,11 +20,7 @@ public class StartTests
     public void PreloaderLoadsEveryStageThenMainWhoseStartBuildsTheProfile()
     {
         // A new install whose Profile is not built yet.
-        EngineLoop.Reset();
-        PlayerPrefs.DeleteAll();
-        StaticSingleton<ResourceManager>.ReleaseInstance();
-        StaticSingleton<DeferredSaveEvents>.ReleaseInstance();
-        StaticSingleton<GameObjectCache>.ReleaseInstance();
+        TestGame.Reset();
         Main main = null;
         EngineLoop.RegisterScene("main", () => main = new GameObject("Main").AddComponent<Main>());
 
