@@ -29,7 +29,8 @@ public static class Aes
     }
 
     /// <summary>
-    /// Throws a CryptographicException when the password is not the one the text was encrypted with.
+    /// A password other than the one the text was encrypted with does not give the text back: most
+    /// often it throws a CryptographicException.
     /// </summary>
     public static string Decrypt(string cipher, string password)
     {
