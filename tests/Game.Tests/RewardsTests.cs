@@ -101,7 +101,7 @@ public class RewardsTests
         var profile = TestGame.NewPlayer();
         IAdReward reward = null;
         profile.SessionManager.SessionFinished += (session, result) => reward = result;
-        TestGame.FinishRound(profile, profile.LevelManager.GetLastChosenLevel().Level.Level.WinVotersCount);
+        TestGame.FinishRound(profile, TestGame.WinVotersCount(profile));
 
         var items = profile.SuddenRewardManager.GetCarouselItems(reward.SessionResult);
 

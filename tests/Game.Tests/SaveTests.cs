@@ -8,7 +8,7 @@ public class SaveTests
     public void ProgressMadeInTheGameIsThereAgainInANewProfile()
     {
         var profile = TestGame.NewPlayer();
-        TestGame.FinishRound(profile, profile.LevelManager.GetLastChosenLevel().Level.Level.WinVotersCount);
+        TestGame.FinishRound(profile, TestGame.WinVotersCount(profile));
         profile.BoostManager.ConsumeBoost("BoostGoldBribeCIK");
         profile.SoundManager.AllowSounds = false;
         TestGame.RunFrames(1);

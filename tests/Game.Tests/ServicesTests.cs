@@ -9,8 +9,6 @@ using Xunit;
 /// </summary>
 public class ServicesTests
 {
-    static int WinVotersCount(Profile profile) => profile.LevelManager.GetLastChosenLevel().Level.Level.WinVotersCount;
-
     [Fact]
     public void AdBonusAfterALostRoundCompletesTheLevelOnceTheVideoHasFinished()
     {
@@ -36,7 +34,7 @@ public class ServicesTests
     {
         const string earnedVoicesBoard = "YOUR_EARNED_VOICES_LEADERBOARD_ID";
         var profile = TestGame.NewPlayer();
-        var win = WinVotersCount(profile);
+        var win = TestGame.WinVotersCount(profile);
         PlayGamesPlatform.Reset();
 
         TestGame.FinishRound(profile, win);
@@ -59,7 +57,7 @@ public class ServicesTests
         Console.SetOut(log);
         try
         {
-            TestGame.FinishRound(profile, WinVotersCount(profile));
+            TestGame.FinishRound(profile, TestGame.WinVotersCount(profile));
         }
         finally
         {

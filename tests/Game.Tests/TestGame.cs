@@ -46,6 +46,11 @@ public static class TestGame
     }
 
     /// <summary>
+    /// The score that wins the chosen level.
+    /// </summary>
+    public static int WinVotersCount(Profile profile) => profile.LevelManager.GetLastChosenLevel().Level.Level.WinVotersCount;
+
+    /// <summary>
     /// Plays the chosen level to the given score and ends it, as the absolute-win boost does.
     /// </summary>
     public static void FinishRound(Profile profile, int score)
