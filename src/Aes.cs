@@ -15,14 +15,22 @@ public static class Aes
 
     public static string Encrypt(string plain, string password)
     {
-        var salt = RandomNumberGenerator.GetBytes(SaltSize);
+        var salt = new byte[SaltSize];
+        using (var random = RandomNumberGenerator.Create())
+        {
+            random.GetBytes(salt);
+        }
         using (var aes = CreateCipher(password, salt))
         using (var output = new MemoryStream())
         {
             output.Write(salt, 0, salt.Length);
             output.Write(aes.IV, 0, aes.IV.Length);
             var data = Encoding.UTF8.GetBytes(plain);
-            var cipher = aes.EncryptCbc(data, aes.IV);
+            byte[] cipher;
+            using (var encryptor = aes.CreateEncryptor())
+            {
+                cipher = encryptor.TransformFinalBlock(data, 0, data.Length);
+            }
             output.Write(cipher, 0, cipher.Length);
             return Convert.ToBase64String(output.ToArray());
         }
@@ -35,19 +43,29 @@ public static class Aes
     public static string Decrypt(string cipher, string password)
     {
         var data = Convert.FromBase64String(cipher);
-        var salt = data.AsSpan(0, SaltSize).ToArray();
+        var salt = new byte[SaltSize];
+        Array.Copy(data, 0, salt, 0, SaltSize);
         using (var aes = CreateCipher(password, salt))
         {
-            var iv = data.AsSpan(SaltSize, aes.BlockSize / 8).ToArray();
-            var plain = aes.DecryptCbc(data.AsSpan(SaltSize + iv.Length), iv);
-            return Encoding.UTF8.GetString(plain);
+            var iv = new byte[aes.BlockSize / 8];
+            Array.Copy(data, SaltSize, iv, 0, iv.Length);
+            aes.IV = iv;
+            using (var decryptor = aes.CreateDecryptor())
+            {
+                var offset = SaltSize + iv.Length;
+                var plain = decryptor.TransformFinalBlock(data, offset, data.Length - offset);
+                return Encoding.UTF8.GetString(plain);
+            }
         }
     }
 
     private static System.Security.Cryptography.Aes CreateCipher(string password, byte[] salt)
     {
         var aes = System.Security.Cryptography.Aes.Create();
-        aes.Key = Rfc2898DeriveBytes.Pbkdf2(password, salt, Iterations, HashAlgorithmName.SHA256, KeySize);
+        using (var derive = new Rfc2898DeriveBytes(password, salt, Iterations, HashAlgorithmName.SHA256))
+        {
+            aes.Key = derive.GetBytes(KeySize);
+        }
         return aes;
     }
 }

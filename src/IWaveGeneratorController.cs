@@ -3,10 +3,10 @@
 /// </summary>
 public interface IWaveGeneratorController
 {
-    void SetMinimalWaveCapacity(int waveIdx, int capacity);
-    void ResetVoters(int waveIdx);
-    void AddOurVoterToWave(int waveIdx);
-    void AddRandomAlienVoterToWave(int waveIdx);
-    void SetStartWaveForMysteryBox(int waveIdx);
-    void AddMysteryBox(int waveIdx, MysteryBoxContent content, int value, string name);
+	void SetMinimalWaveCapacity(int waveIdx, int capacity);
+	void ResetVoters(int waveIdx);
+	void AddOurVoterToWave(int waveIdx);
+	void AddRandomAlienVoterToWave(int waveIdx);
+	void SetStartWaveForMysteryBox(int waveIdx);
+	void AddMysteryBox(int waveIdx, MysteryBoxContent content, int value, string name);
 }

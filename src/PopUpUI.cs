@@ -77,7 +77,7 @@ public class PopUpUI : View
 
 		_popUpRewardActionButton.onClick.AddGameListener(onPopUpActionButton);		
 		_popUpRewardActionButtonText.text = _locale.GetLocalizedString("Statistics.Continue");
-		_popUpRewardHeaderText.SetText("CountryVictoryWindow.Reward");
+		_popUpRewardHeaderText.SetLocalizedText("CountryVictoryWindow.Reward");
 		_popUpRewardBakgroundImage.SetActive(false);
 
 		_popUpToStoreBakgroundImage.SetActive(false);
@@ -274,7 +274,7 @@ public class PopUpUI : View
 	{
 		_closeButtonAction = onClose;
 		AddItem(stat.Name, stat.Name.AsCandidateName(), stat.AsCandidateDescription(), false, false);
-		_popUpHeaderText.SetText(stat.AsCandidateName());
+		_popUpHeaderText.SetLocalizedText(stat.AsCandidateName());
 		_popUpActionButtonText.text = _locale.GetLocalizedString("Statistics.Continue");
 		ShowPopUp();
 	}
@@ -283,7 +283,7 @@ public class PopUpUI : View
 	{
 		_closeButtonAction = onClose;
 		AddItem(stat.Name, stat.Name.AsBoostName(), stat.AsBoostDescription());
-		_popUpHeaderText.SetText(stat.AsBoostName());
+		_popUpHeaderText.SetLocalizedText(stat.AsBoostName());
 		_popUpActionButtonText.text = _locale.GetLocalizedString("Statistics.Continue");
 		ShowPopUp();
 	}
@@ -343,7 +343,7 @@ public class PopUpUI : View
 		_rewardsItemPack = pack;
 		SetupItemPack(pack);
 		_popUpActionButtonText.text = _locale.GetLocalizedString("Statistics.Continue");
-		_popUpHeaderText.SetText("CountryVictoryWindow.Reward");
+		_popUpHeaderText.SetLocalizedText("CountryVictoryWindow.Reward");
 		ShowPopUp();
 		if (andClose)
 		{
@@ -408,6 +408,6 @@ public class PopUpUI : View
 		{
 			header = header.AsCandidateName();
 		}
-		_popUpHeaderText.SetText(header);
+		_popUpHeaderText.SetLocalizedText(header);
 	}
 }

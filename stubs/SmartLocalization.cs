@@ -1,7 +1,8 @@
 // Stand-in for the Smart Localization package (SmartLocalization): LanguageManager loads a language file
 // from Resources ("Localization/<code>", i.e. Resources/Localization/<code>.txt, one key=value a line,
 // split on the first '='; empty lines and lines starting with '#' are skipped) and answers GetTextValue
-// from it (null for a key it does not hold). The device culture is CultureInfo.CurrentUICulture.
+// from it (the key itself for a key it does not hold, so a number or a built text shows as it is).
+// The device culture is CultureInfo.CurrentUICulture.
 // As in the package, the manager is a behaviour on its own object kept across scene loads, so it is
 // gone (HasInstance false) once that object is destroyed.
 using System.Collections.Generic;
@@ -27,10 +28,6 @@ namespace SmartLocalization
         private static LanguageManager _instance;
 
         private Dictionary<string, string> _texts = new Dictionary<string, string>();
-
-        private LanguageManager()
-        {
-        }
 
         /// <summary>The one manager, made at first use (and again after its object is destroyed).</summary>
         public static LanguageManager Instance
@@ -76,14 +73,14 @@ namespace SmartLocalization
             OnChangeLanguage?.Invoke(this);
         }
 
-        /// <summary>The loaded language's text for the key, or null when it holds none.</summary>
+        /// <summary>The loaded language's text for the key, or the key itself when it holds none.</summary>
         public string GetTextValue(string key)
         {
             if (key == null)
             {
                 return null;
             }
-            return _texts.TryGetValue(key, out var value) ? value : null;
+            return _texts.TryGetValue(key, out var value) ? value : key;
         }
 
         private static TextAsset LoadFile(string languageCode)

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine (engine core): plain behaviour the game's scripts rely on; not Unity's code.
-// The frame loop, the blank scene and the other rules are described in shared/DESIGN.md,
-// "The stand-in engine". EngineLoop is the stand-in's own entry for the host and the tests.
+// The frame loop, the blank scene and the other rules are described in README.md,
+// "Stand-ins in `stubs/`". EngineLoop is the stand-in's own entry for the host and the tests.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -1584,11 +1584,6 @@ namespace UnityEngine
         {
             return HashCode.Combine(x, y);
         }
-
-        public override string ToString()
-        {
-            return "(" + x + ", " + y + ")";
-        }
     }
 
     [Serializable]
@@ -1649,11 +1644,6 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a)
         {
             return new Vector3(-a.x, -a.y, -a.z);
-        }
-
-        public override string ToString()
-        {
-            return "(" + x + ", " + y + ", " + z + ")";
         }
     }
 

@@ -31,8 +31,8 @@ public class LocalizationTests
         Assert.Equal("Spain", locale.GetLocalizedString("Spain".AsCountryName()));
         Assert.Equal("Nueto", locale.GetLocalizedString("Nueto".AsCandidateName()));
         Assert.Equal("Mother of Dragons", locale.GetLocalizedString("MotherOfDragons".AsCandidateName()));
-        Assert.All(profile.PersistentData.Countries, country => Assert.NotNull(locale.GetLocalizedString(country.Name.AsCountryName())));
-        Assert.All(profile.PersistentData.Candidates, candidate => Assert.NotNull(locale.GetLocalizedString(candidate.Name.AsCandidateName())));
+        Assert.All(profile.PersistentData.Countries, country => Assert.NotEqual(country.Name.AsCountryName(), locale.GetLocalizedString(country.Name.AsCountryName())));
+        Assert.All(profile.PersistentData.Candidates, candidate => Assert.NotEqual(candidate.Name.AsCandidateName(), locale.GetLocalizedString(candidate.Name.AsCandidateName())));
     }
 
     [Fact]
@@ -45,5 +45,14 @@ public class LocalizationTests
         EngineLoop.RunFrame(0.02f);
 
         Assert.Equal("Continue", label.text);
+
+        // A text that is not a key, such as a count, shows as it is; a key shows its text.
+        var panel = new GameObject("Panel");
+        var count = new GameObject("Count").AddComponent<TextMeshProUGUI>();
+        count.transform.SetParent(panel.transform);
+        panel.SetText("Count", "x3");
+        Assert.Equal("x3", count.text);
+        panel.SetText("Count", "Statistics.Continue");
+        Assert.Equal("Continue", count.text);
     }
 }
