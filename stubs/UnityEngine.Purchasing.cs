@@ -181,7 +181,6 @@ namespace UnityEngine.Purchasing
 
     public interface IStoreListener
     {
-        void OnInitializeFailed(InitializationFailureReason error);
         PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
         void OnPurchaseFailed(Product product, PurchaseFailureReason reason);
         void OnInitialized(IStoreController controller, IExtensionProvider extensions);

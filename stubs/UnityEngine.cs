@@ -880,7 +880,7 @@ namespace UnityEngine
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
 
-        public Rect rect => new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y);
+        public Rect rect => new Rect(sizeDelta.x, sizeDelta.y);
 
         internal override void CopyFrom(Transform other)
         {
@@ -1267,7 +1267,7 @@ namespace UnityEngine
     {
         public static float dpi => 160;
 
-        public static Rect safeArea => new Rect(0, 0, 1080, 1920);
+        public static Rect safeArea => new Rect(1080, 1920);
 
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
@@ -1674,15 +1674,11 @@ namespace UnityEngine
 
     public struct Rect
     {
-        private float _x;
-        private float _y;
         private float _width;
         private float _height;
 
-        internal Rect(float x, float y, float width, float height)
+        internal Rect(float width, float height)
         {
-            _x = x;
-            _y = y;
             _width = width;
             _height = height;
         }
