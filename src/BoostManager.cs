@@ -80,10 +80,9 @@ public class BoostManager : IBoostManager
     public void ChooseBoost(string name)
     {
         ChangeBoostChoosingOption(name, true, (boost) => {
-            // Runs after IsChosen is set, so this boost is already in the list; Max throws on an
-            // empty list, which cannot happen here. Orders 1 and 2 chosen give the new boost order
-            // 3.
-            var max = ChosenBoost.Max(bst => bst.Order);
+            // Runs after IsChosen is set, so this boost is left out of the max: its order may be a
+            // stale one from an earlier choice. Orders 1 and 2 chosen give the new boost order 3.
+            var max = ChosenBoost.Where(bst => bst != boost).Select(bst => bst.Order).DefaultIfEmpty(0).Max();
             boost.Order = max + 1;
             if (BoostChosen != null)
                 BoostChosen(boost);
@@ -110,9 +109,9 @@ public class BoostManager : IBoostManager
     {
         using (var saver = _profile.GetSaver())
         {
-            // Only boosts with a nonzero count can be chosen or unchosen; an unknown or used-up
-            // name does nothing.
-            var boost = GetAvailableBoost(name);
+            // Only boosts with a nonzero count can be chosen; a used-up boost can still be
+            // unchosen. An unknown name does nothing.
+            var boost = value ? GetAvailableBoost(name) : GetBoost(name);
             if (boost != null)
             {
                 // The callback runs only when the flag actually changes, so choosing an already

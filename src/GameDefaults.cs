@@ -476,7 +476,7 @@ public class GameDefaults
         {
             ItemPackFactory.BoostItemPack("BoostGoldTimeModerator", new Cost(), 1),
             ItemPackFactory.BoostItemPack("BoostVoteWithFamily", new Cost(), 1),
-            ItemPackFactory.VoicesItemPack("VoicePack_500", 10f, 0, 0f, 30),
+            ItemPackFactory.VoicesItemPack("VoicePack_500", 0, 10, 0f, 30),
         };
     }
 

@@ -6,7 +6,7 @@ public class GameObjectCache : StaticSingleton<GameObjectCache> {
 
     /// <summary>
     /// This snapshots the active objects at first use, and for duplicate names the last one found
-    /// wins. Objects created later fall back to GameObject.Find.
+    /// wins. Objects created later, or in place of a destroyed one, fall back to GameObject.Find.
     /// </summary>
     public GameObjectCache() {
         _gameObjects = new Dictionary<string, GameObject>();
@@ -17,6 +17,6 @@ public class GameObjectCache : StaticSingleton<GameObjectCache> {
     
     public static GameObject Find(string name) {
         GameObject cached;
-        return StaticSingleton<GameObjectCache>.Instance._gameObjects.TryGetValue(name, out cached) ? cached : GameObject.Find(name);
+        return StaticSingleton<GameObjectCache>.Instance._gameObjects.TryGetValue(name, out cached) && cached != null ? cached : GameObject.Find(name);
     }
 }

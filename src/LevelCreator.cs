@@ -52,9 +52,9 @@ public class LevelCreator
         // First point's x: e.g. 3 columns of 170 give -(255-85) = -170, then one offset of 10 more
         // to the left.
         point.x = -(column * 0.5f * _cellSize.x - _cellSize.x * 0.5f);
-        point.x -= (int)(column * 0.5f) * _cellOffset.x;
+        point.x -= (column - 1) * 0.5f * _cellOffset.x;
         point.y = row * 0.5f * _cellSize.y - _cellSize.y * 0.5f;
-        point.y += (int)(row * 0.5f) * _cellOffset.y;
+        point.y += (row - 1) * 0.5f * _cellOffset.y;
 
         var points = new List<Vector2>();
         var delta = new Vector2(_cellSize.x + _cellOffset.x, -_cellSize.y - _cellOffset.y);

@@ -19,7 +19,7 @@ public class MoPubBackend : IAdBackend
     {
         _typeToString = new Dictionary<AdVideoType, string>();
         _typeToString[AdVideoType.RewardingVideo] = "MOPUB_AD_UNIT_ID_1" ;
-        _typeToString[AdVideoType.RewardingVideo] = "MOPUB_AD_UNIT_ID_2" ;
+        _typeToString[AdVideoType.Video] = "MOPUB_AD_UNIT_ID_2" ;
         
     }
 

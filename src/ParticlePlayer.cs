@@ -26,7 +26,7 @@ public class ParticlePlayer : StaticSingleton<ParticlePlayer>
 		{
 			// Destroys every pooled instance. The pool is then cleared so later calls create fresh
 			// instances instead of reusing destroyed ones.
-			pair.Value.ForEach(Object.Destroy);
+			pair.Value.ForEach(system => Object.Destroy(system.gameObject));
 
 		}
 		_particleSystems.Clear();

@@ -29,16 +29,8 @@ public class Randomizer : StaticSingleton<Randomizer> {
             return min;
         }
 
-        var random = RandomInt();
-        while (random < min) {
-            random += max;
-        }
-
-        if (random >= max) {
-            random %= max - 1;
-        }
-
-        return random;
+        var random = RandomInt() & int.MaxValue;
+        return min + random % (max - min);
     }
 
     private int RandomInt() {

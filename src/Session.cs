@@ -38,7 +38,7 @@ public class Session : ISession, ISessionController, ICikInfo, IDisposable
     CellsCount = _levelSettings.Geometry.PointCount;
     ChosenLevel = level;
 
-    LevelDuration = (uint) level.Level.Level.LevelTime;
+    LevelDuration = (uint) _levelSettings.LevelTime;
 
     // The main timer must exist before SetupWave subscribes to its Expired event.
     CreateMainTimer();

@@ -273,7 +273,7 @@ public class SessionManager : ISessionManager
             var candidateData = _profile.PersistentData.Candidates.Find(cand => cand.IsOpenedByDefault && cand.Name == nativeCandidateName);
             if (candidateData != null)
             {
-                _profile.CandidateManager.OpenCandidateForCountry(candidate.Name, nextCountry.Name, false);
+                _profile.CandidateManager.OpenCandidateForCountry(nativeCandidateName, nextCountry.Name, false);
             }
         }
 

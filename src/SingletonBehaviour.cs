@@ -28,6 +28,7 @@ public class SingletonBehaviour<T> : MonoBehaviour where T : SingletonBehaviour<
 		}
 		else {
 			// The component is kept across scene loads.
+			mInstance = (T)this;
 			DontDestroyOnLoad(this);
 		}
 	}

@@ -164,7 +164,7 @@ public class SoundManager : ISoundManager
     {
         set
         {
-            if (!_musicSource.isPlaying) return;
+            if (value && !_musicSource.isPlaying) return;
 
             if (value)
                 _musicSource.Pause();
@@ -278,6 +278,8 @@ public class SoundManager : ISoundManager
 
         if (ms == 0)
         {
+            // Ends a running fade-out too, so its completion turns the echo off.
+            if (_musicStoppingTimer != null) _musicStoppingTimer.Dispose();
             _musicSource.Stop();
             return;
         }

@@ -71,9 +71,12 @@ public class SuddenRewardManager : ISuddenRewardManager
 
     public void FinishSessionRequest(SessionResult result, Action action)
     {
-        // With offers disabled, the callback is never invoked.
+        // With offers disabled, the callback runs at once.
         if (!_persistentData.EnableOneTimeOffer)
+        {
+            action();
             return;
+        }
 
         if (result == SessionResult.Won)
         {

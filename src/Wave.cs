@@ -84,7 +84,8 @@ public class Wave : IWave
 	{
 		// Clamped so a count beyond the queue cannot index past its end.
 		count = Math.Min(count, WavesLeft);
-		var result = _currentWave.LifeTime - _waveTimer.Time;
+		// After the last wave there is no current wave and no time left.
+		var result = _currentWave == null ? 0 : _currentWave.LifeTime - _waveTimer.Time;
 		for (int i = 0; i < count; i++)
 		{
 			result += _waves[i].LifeTime;
@@ -92,7 +93,7 @@ public class Wave : IWave
 		return result;
 	}
 
-	public int CurrentWaveLifetime { get { return (int)_currentWave.LifeTime; } }
+	public int CurrentWaveLifetime { get { return _currentWave == null ? 0 : (int)_currentWave.LifeTime; } }
 
 	public int TimeToNextWave { get { return (int)GetTimeToNextWaves(0); } }
 

@@ -1,4 +1,5 @@
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 public class PlayingTests
@@ -47,7 +48,10 @@ public class PlayingTests
 
         Assert.Equal(SessionState.LastChance, profile.SessionManager.State);
         Assert.Equal(SessionResult.Lose, session.Result);
-        Assert.Equal(session.CikInfo.LevelDuration, session.MainTimer.Time);
+        // The clock runs the level time scaled as the waves are, so the last wave ends with it.
+        Assert.Equal((uint)Session.ProcessLevelSettings(session.ChosenLevel.Level.Level).LevelTime, session.CikInfo.LevelDuration);
+        Assert.Equal(0, session.Wave.WavesLeft);
+        Assert.Equal(0, session.Wave.TimeToNextWave);
         Assert.False(session.ChosenLevel.Level.IsCompleted);
     }
 
@@ -55,6 +59,7 @@ public class PlayingTests
     public void ABoostTakesOneFromTheCountAndItsCorruptionerTurnsARivalsVoterToOurs()
     {
         var profile = TestGame.NewPlayer();
+        profile.BoostManager.ChooseBoost("BoostGoldBribeCIK");
         var session = StartLevel(profile);
         IVoter rival = null;
         while (rival == null && profile.SessionManager.State == SessionState.Started)
@@ -67,6 +72,7 @@ public class PlayingTests
         session.Update(20);
 
         Assert.Equal(0, profile.BoostManager.AllBoosts.Single(boost => boost.Name == "BoostGoldBribeCIK").Count.IntValue);
+        Assert.Empty(profile.BoostManager.ChosenBoost);
         Assert.Same(session.CikInfo.OurCandidate, rival.Candidate);
     }
 
@@ -111,6 +117,8 @@ public class PlayingTests
         country.LevelStats.Take(country.LevelStats.Count - 1).ToList().ForEach(level => level.IsCompleted = true);
         CountrySetting opened = null;
         profile.SessionManager.NewCountryOpened += (next, candidate) => opened = next;
+        // A native candidate of Afghanistan that is open by default comes with it.
+        profile.PersistentData.Candidates.Find(candidate => candidate.Name == "Gala").IsOpenedByDefault = true;
         StartLevel(profile);
 
         TestGame.Play(profile.SessionManager, tapOwnVoters: true);
@@ -118,5 +126,31 @@ public class PlayingTests
         Assert.True(country.Completed);
         Assert.Equal("Afghanistan", opened.Name);
         Assert.Equal(new[] { "Mexico", "Afghanistan" }, profile.GameStatData.OpenedCountries);
+        Assert.True(profile.CandidateManager.CanCandidatePlayInCountry("Gala", "Afghanistan"));
+    }
+
+    [Fact]
+    public void SkippedCellsAreNumberedRowByRowOnAGridWiderThanItIsHigh()
+    {
+        var points = LevelCreator.CreateLevelPoints(2, 3, new[] { 4, 5, 6 });
+
+        Assert.Equal(3, points.Count);
+        Assert.All(points, point => Assert.Equal(points[0].y, point.y));
+    }
+
+    [Fact]
+    public void ParticlesPlayedOnTheBoardAreGoneOnceReleased()
+    {
+        TestGame.NewProfile();
+        ResourceManager.Instance.LoadResources();
+        // The prefab holds its particle system, as the game's does.
+        ResourceManager.Instance.GetPrefab("ParticleSystemPositive").AddComponent<ParticleSystem>();
+        var particles = StaticSingleton<ParticlePlayer>.Instance;
+        particles.PlayParticles(ParticleType.Positive, 10, 20);
+        var played = Object.FindObjectsOfType<ParticleSystem>().Single().gameObject;
+
+        particles.ReleaseAll();
+
+        Assert.True(played == null);
     }
 }

@@ -93,6 +93,20 @@ public class RewardsTests
         Assert.Equal(voices + profile.PersistentData.OneTimeOfferItemPack.Voices, profile.AccountManager.Voices);
         Assert.False(offers.IsOneTimeOfferActive);
         Assert.True(offers.OneTimeOfferShown);
+
+        // With offers off, the round's flow goes on at once.
+        profile.PersistentData.EnableOneTimeOffer = false;
+        var goneOn = false;
+        offers.FinishSessionRequest(SessionResult.Lose, () => goneOn = true);
+        Assert.True(goneOn);
+    }
+
+    [Fact]
+    public void WeightedPicksDrawEveryValueOfTheirRangeAndNoOther()
+    {
+        var drawn = Enumerable.Range(0, 60).Select(_ => StaticSingleton<Randomizer>.Instance.RandomRange(5, 8)).ToList();
+
+        Assert.Equal(new[] { 5, 6, 7 }, drawn.Distinct().OrderBy(value => value));
     }
 
     [Fact]

@@ -30,6 +30,15 @@ public class ServicesTests
     }
 
     [Fact]
+    public void MoPubBackendHasAnAdUnitForEachVideoType()
+    {
+        var backend = new MoPubBackend();
+
+        Assert.True(backend.IsAdTypeSupported(AdVideoType.RewardingVideo));
+        Assert.True(backend.IsAdTypeSupported(AdVideoType.Video));
+    }
+
+    [Fact]
     public void WonRoundsEarnedVoicesReachTheLeaderboardOnceSignedIn()
     {
         const string earnedVoicesBoard = "YOUR_EARNED_VOICES_LEADERBOARD_ID";

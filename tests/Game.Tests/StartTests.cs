@@ -36,4 +36,34 @@ public class StartTests
         Assert.All(PrefabNames, name => Assert.Equal(name, ResourceManager.Instance.GetPrefab(name).name));
         Assert.Same(ResourceManager.Instance.Profile, Game.instance._profile);
     }
+
+    [Fact]
+    public void SceneObjectsAreTheLiveOnesOfTheirNames()
+    {
+        TestGame.Reset();
+        // A singleton placed in the scene is the instance.
+        var viewManager = new GameObject("ViewManager").AddComponent<ViewManager>();
+        Assert.Same(viewManager, ViewManager.instance);
+
+        // A destroyed cached object gives way to a live one of the same name.
+        new GameObject("GameCanvas");
+        Object.Destroy(GameObjectCache.Find("GameCanvas"));
+        var canvas = new GameObject("GameCanvas");
+        Assert.Same(canvas, GameObjectCache.Find("GameCanvas"));
+    }
+
+    [Fact]
+    public void MenuMusicPausedAndResumedPlaysOn()
+    {
+        TestGame.Reset();
+        ResourceManager.Instance.LoadResources();
+        var sound = ResourceManager.Instance.Profile.SoundManager;
+        var music = GameObject.Find("BackgroungAudioSource").GetComponent<AudioSource>();
+        sound.PlayMusic(MusicType.Menu);
+
+        sound.Pause = true;
+        Assert.False(music.isPlaying);
+        sound.Pause = false;
+        Assert.True(music.isPlaying);
+    }
 }

@@ -20,6 +20,7 @@ public static class TestGame
         StaticSingleton<ResourceManager>.ReleaseInstance();
         StaticSingleton<DeferredSaveEvents>.ReleaseInstance();
         StaticSingleton<GameObjectCache>.ReleaseInstance();
+        StaticSingleton<ParticlePlayer>.ReleaseInstance();
     }
 
     public static Profile NewProfile()
