@@ -20,6 +20,8 @@ public class BoostsViewScript : MonoBehaviour
 
     public void BoostSetup(Profile profile)
     {
+        // Handlers of an earlier setup are removed first.
+        OnDestroy();
         _profile=profile;
         var stats=_profile.GameStatData.Boosts;
         BoostObjects=new GameObject[stats.Count];
@@ -55,10 +57,19 @@ public class BoostsViewScript : MonoBehaviour
 
         // Every view subscribes to every boost event, and the name check in updateBoostStat
         // discards other boosts.
-        _profile.BoostManager.BoostChosen+=(BoostStat stats)=>updateBoostStat(obj,stats,stat.Name,_profile);
-        _profile.BoostManager.BoostUnChosen+=(BoostStat stats)=>updateBoostStat(obj,stats,stat.Name,_profile);
-        _profile.BoostManager.BoostEnded+=(BoostStat stats)=>updateBoostStat(obj,stats,stat.Name,_profile);
-        _profile.BoostManager.BoostSupplied+=(BoostStat stats,int count)=>updateBoostStat(obj,stats,stat.Name,_profile);
+        Action<BoostStat> changed=(BoostStat stats)=>updateBoostStat(obj,stats,stat.Name,_profile);
+        Action<BoostStat,int> supplied=(BoostStat stats,int count)=>updateBoostStat(obj,stats,stat.Name,_profile);
+        _profile.BoostManager.BoostChosen+=changed;
+        _profile.BoostManager.BoostUnChosen+=changed;
+        _profile.BoostManager.BoostEnded+=changed;
+        _profile.BoostManager.BoostSupplied+=supplied;
+        UnSubscribe.Add(()=>
+        {
+            _profile.BoostManager.BoostChosen-=changed;
+            _profile.BoostManager.BoostUnChosen-=changed;
+            _profile.BoostManager.BoostEnded-=changed;
+            _profile.BoostManager.BoostSupplied-=supplied;
+        });
         updateBoostStat(obj,stat,stat.Name,_profile);
     }
 
@@ -110,12 +121,20 @@ public class BoostsViewScript : MonoBehaviour
         {
             _profile.BoostManager.ChooseBoost(name);
         }
+        else
+            toggle.isOn=false;
 
     }
 
     void Start()
     {
         _resourceManager=StaticSingleton<ResourceManager>.Instance;
+    }
+
+    void OnDestroy()
+    {
+        UnSubscribe.ForEach(unSubscribe=>unSubscribe());
+        UnSubscribe.Clear();
     }
 
     

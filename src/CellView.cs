@@ -373,11 +373,13 @@ public class CellView
         voter.CandidateChanged += CandidateChanged;
         Text = voter.VoteValue.ToString();
         // The vote count label follows later changes to the voter's value.
-        voter.VoteValueChanged += (newVoteValue) => Text = newVoteValue.ToString();
+        voter.VoteValueChanged += VoteValueChanged;
     }
 
     protected void VoterDissapeared(IVoter voter)
     {
+        voter.CandidateChanged -= CandidateChanged;
+        voter.VoteValueChanged -= VoteValueChanged;
         ClearCell();
     }
 
@@ -445,5 +447,10 @@ public class CellView
     private void CandidateChanged(IVoter voter, ICandidate candidate)
     {
         ContentImage.PutSpriteToImage(candidate.Name);
+    }
+
+    private void VoteValueChanged(uint newVoteValue)
+    {
+        Text = newVoteValue.ToString();
     }
 }

@@ -493,8 +493,8 @@ public static class HelperUI
     }
 
     /// <summary>
-    /// The lookup is cached on the first call only; objects missing at that time are stored as null
-    /// and never looked up again.
+    /// The lookup is cached on the first call only; objects missing at that time are left out and
+    /// never looked up again.
     /// </summary>
     public static void InitMenuUi ()
     {
@@ -503,7 +503,9 @@ public static class HelperUI
             MenuUiObj = new List<GameObject>();
             foreach (var ui in MenuUi)
             {
-                MenuUiObj.Add(GameObjectCache.Find(ui));
+                var obj = GameObjectCache.Find(ui);
+                if (obj != null)
+                    MenuUiObj.Add(obj);
             }
         }
     }

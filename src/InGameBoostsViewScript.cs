@@ -33,6 +33,12 @@ public class InGameBoostsViewScript : MonoBehaviour
         _profile.BoostManager.BoostEnded += BoostEnded;
     }
 
+    private void OnDestroy()
+    {
+        _profile.BoostManager.BoostSupplied -= BoostSupplied;
+        _profile.BoostManager.BoostEnded -= BoostEnded;
+    }
+
     /// <summary>
     /// Throws KeyNotFoundException for a boost name absent from BoostInst.
     /// </summary>
@@ -112,8 +118,9 @@ public class InGameBoostsViewScript : MonoBehaviour
         ViewManager.View<TutorialUI>().TryCompleteTutor(TutorialStage.PressFirstBoostInGame);
 
         // Runs after the timer is wired, so the shown count reflects the boost that was just
-        // applied.
-        updateBoostStat(obj, stat);
+        // applied; the button and its reload fill wait for the timer.
+        if (stat.Count.IntValue > 0)
+            HelperUI.SetText(obj, "EnableText", "x" + stat.Count.ToString());
 
         _profile.SoundManager.PlaySound(SoundType.Booster);
     }

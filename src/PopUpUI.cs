@@ -180,7 +180,8 @@ public class PopUpUI : View
 				}
 				index++;
 			}
-			if (_rewardsItemPack.IsVoicesItemPack)
+			// Only where SetupItemPack added a voices row: a combined pack with no voices has none.
+			if (_rewardsItemPack.IsVoicesOnlyItemPack || _rewardsItemPack.IsVoicesItemPack && _rewardsItemPack.Voices > 0)
 			{
 				// Picks an icon by thresholds: 11..500 uses 500, 501..2500 uses 2500, 2501..10000
 				// uses 10000, above 10000 uses 50000; 10 or less keeps the smallest.
@@ -272,6 +273,10 @@ public class PopUpUI : View
 
 	public void ShowPopUp(CandidateStat stat, Action onClose)
 	{
+		_popUpRewardBakgroundImage.SetActive(false);
+		_popUpToStoreBakgroundImage.SetActive(false);
+		_popUpInfoBakgroundImage.SetActive(true);
+
 		_closeButtonAction = onClose;
 		AddItem(stat.Name, stat.Name.AsCandidateName(), stat.AsCandidateDescription(), false, false);
 		_popUpHeaderText.SetLocalizedText(stat.AsCandidateName());
@@ -281,6 +286,10 @@ public class PopUpUI : View
 
 	public void ShowPopUp(BoostStat stat, Action onClose)
 	{
+		_popUpRewardBakgroundImage.SetActive(false);
+		_popUpToStoreBakgroundImage.SetActive(false);
+		_popUpInfoBakgroundImage.SetActive(true);
+
 		_closeButtonAction = onClose;
 		AddItem(stat.Name, stat.Name.AsBoostName(), stat.AsBoostDescription());
 		_popUpHeaderText.SetLocalizedText(stat.AsBoostName());
@@ -339,6 +348,10 @@ public class PopUpUI : View
 	
 	public void ShowRewardPopUp(ItemPack pack, Action onClose, bool andClose = false)
 	{		
+		_popUpRewardBakgroundImage.SetActive(false);
+		_popUpToStoreBakgroundImage.SetActive(false);
+		_popUpInfoBakgroundImage.SetActive(true);
+
 		_closeButtonAction = onClose;
 		_rewardsItemPack = pack;
 		SetupItemPack(pack);

@@ -53,6 +53,10 @@ public class RandomBoxRewards : MonoBehaviour
 
     private void Start()
 	{
+		// GenerateThePaths may have run it already; a second run would rebuild the grid.
+		if (_resource != null) {
+			return;
+		}
         _resource = StaticSingleton<ResourceManager>.Instance;
         _profile = _resource.Profile;
         _gameui = SingletonBehaviour<GameUI>.instance;

@@ -371,9 +371,8 @@ public class Roulette : MonoBehaviour
             {
                 this.progress = 1f;
             }
-            // This uses the raw elapsed time, not the clamped progress, so on the last frame the
-            // angle can run slightly past the target.
-            this.angleStep = SineEaseOut(Time.time - this.startTime, 0, this.angleDelta, this.durationTime);
+            // The clamped progress is used, so on the last frame the angle lands on the target.
+            this.angleStep = SineEaseOut(this.progress * this.durationTime, 0, this.angleDelta, this.durationTime);
 
             this.RouletteImage.transform.eulerAngles = new Vector3(0f, 0f, this.angleStart + this.angleStep);
             // The delta is negative, so a tick plays each time the wheel has turned another 60

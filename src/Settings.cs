@@ -86,11 +86,11 @@ public class Settings : SingletonBehaviour<Settings> {
 
     void onPrevLevel()
     {
-        // newLevel is only used to fill the fields; the values are then saved to CurrentLevel,
-        // which does not change.
+        // The fields are saved to the level they show before the previous level is shown.
         var newLevel = System.Math.Max(CurrentLevel - 1, 0);
-        ProfileToUI(newLevel);
         UIToProfile();
+        CurrentLevel = newLevel;
+        GenerateLevelCells(CurrentLevel);
     }
 
     private void GenerateLevelCells(int level)

@@ -43,7 +43,7 @@ public class SimpleZoom : MonoBehaviour
             // full diagonal adds 1 to the scale.
             deltaMagnitudeDiff /= canvas.rect.size.magnitude;
 
-            Vector2 k = canvas.transform.localScale;
+            Vector3 k = canvas.transform.localScale;
             k.x -= deltaMagnitudeDiff;
             // The scale is kept between 1 and 2, and y follows x so the aspect ratio stays the
             // same.

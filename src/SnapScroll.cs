@@ -223,7 +223,8 @@ public class SnapScroll : MonoBehaviour
             else
                 nearestIndex = quickScrollToIndex;
 
-            contentRect.anchoredPosition = instPos[nearestIndex];
+            contentVector.x = instPos[nearestIndex].x;
+            contentRect.anchoredPosition = contentVector;
 
         }
 
@@ -279,13 +280,13 @@ public class SnapScroll : MonoBehaviour
             {
                 // SmoothStep is used as an eased step toward the target each frame, not as a
                 // one-off interpolation.
-                contentVector.x = Mathf.SmoothStep(contentRect.anchoredPosition.x, 0f, backPosSpeed * Time.fixedDeltaTime);
+                contentVector.x = Mathf.SmoothStep(contentRect.anchoredPosition.x, 0f, backPosSpeed * Time.deltaTime);
                 contentRect.anchoredPosition = contentVector;
             }
 
             else if (contentRect.anchoredPosition.x < RectControlMaxDistance)
             {
-                contentVector.x = Mathf.SmoothStep(contentRect.anchoredPosition.x, RectControlMaxDistance, backPosSpeed * Time.fixedDeltaTime);
+                contentVector.x = Mathf.SmoothStep(contentRect.anchoredPosition.x, RectControlMaxDistance, backPosSpeed * Time.deltaTime);
                 contentRect.anchoredPosition = contentVector;
             }
             return;
@@ -311,8 +312,8 @@ public class SnapScroll : MonoBehaviour
             float scale = Mathf.Clamp(1 / (distance / scaleOffsetSpeed) * scaleOffset, minScale, maxScale);
             Vector2 newScale = new Vector2
             {
-                x = Mathf.SmoothStep(instPrefabs[i].transform.localScale.x, scale, scaleSpeed * Time.fixedDeltaTime),
-                y = Mathf.SmoothStep(instPrefabs[i].transform.localScale.x, scale, scaleSpeed * Time.fixedDeltaTime)
+                x = Mathf.SmoothStep(instPrefabs[i].transform.localScale.x, scale, scaleSpeed * Time.deltaTime),
+                y = Mathf.SmoothStep(instPrefabs[i].transform.localScale.x, scale, scaleSpeed * Time.deltaTime)
             };
 
             // Writes localScale only when the value changed, avoiding needless transform updates.
@@ -345,7 +346,8 @@ public class SnapScroll : MonoBehaviour
             else
                 nearestIndex = quickScrollToIndex;
 
-            contentRect.anchoredPosition = instPos[nearestIndex];
+            contentVector.x = instPos[nearestIndex].x;
+            contentRect.anchoredPosition = contentVector;
 
         }
 
@@ -360,7 +362,7 @@ public class SnapScroll : MonoBehaviour
                 else
                     nearestIndex = scrollToIndex;
             }
-            contentVector.x = Mathf.SmoothStep(contentRect.anchoredPosition.x, instPos[nearestIndex].x, backPosSpeed * Time.fixedDeltaTime);
+            contentVector.x = Mathf.SmoothStep(contentRect.anchoredPosition.x, instPos[nearestIndex].x, backPosSpeed * Time.deltaTime);
             contentRect.anchoredPosition = contentVector;
         }
     }

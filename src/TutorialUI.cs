@@ -451,13 +451,14 @@ public class TutorialUI : View
     }
 
     /// <summary>
-    /// Adds the localPosition of the object and of every ancestor up to the root. Example: a cell
-    /// at (10,0) under a panel at (100,50) gives (110,50).
+    /// Adds the localPosition of the object and of every ancestor below the root canvas, whose own
+    /// position is its place on the screen. Example: a cell at (10,0) under a panel at (100,50)
+    /// gives (110,50).
     /// </summary>
     private Vector3 getPosition(GameObject obj)
     {
         var totalPosition = obj.transform.localPosition;
-        for (var parent = obj.transform.parent; parent != null; parent = parent.transform.parent)
+        for (var parent = obj.transform.parent; parent != null && parent.parent != null; parent = parent.transform.parent)
         {
             totalPosition += parent.transform.localPosition; 
         }

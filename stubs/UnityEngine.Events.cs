@@ -24,6 +24,14 @@ namespace UnityEngine.Events
         {
             _listeners.Add(call);
         }
+
+        public void Invoke()
+        {
+            foreach (Delegate listener in _listeners.ToArray())
+            {
+                ((UnityAction)listener)();
+            }
+        }
     }
 
     public class UnityEvent<T0> : UnityEventBase

@@ -559,7 +559,7 @@ namespace UnityEngine
 
         public GameObject gameObject => this;
 
-        internal bool activeInHierarchy => _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         /// <summary>
         /// Finds a live active object by name. The scenes are not written, so an unknown name

@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class PlayingTests
@@ -74,6 +77,84 @@ public class PlayingTests
         Assert.Equal(0, profile.BoostManager.AllBoosts.Single(boost => boost.Name == "BoostGoldBribeCIK").Count.IntValue);
         Assert.Empty(profile.BoostManager.ChosenBoost);
         Assert.Same(session.CikInfo.OurCandidate, rival.Candidate);
+    }
+
+    [Fact]
+    public void ABoostButtonWaitsForItsReloadAndADestroyedViewNoLongerFollowsTheBoosts()
+    {
+        var profile = TestGame.NewPlayer();
+        profile.BoostManager.SupplyBoost("BoostGoldBribeCIK", 1);
+        // The boost buttons of the game canvas, each with its reload fill, as the scene holds them.
+        var buttons = profile.BoostManager.AllBoosts.ToDictionary(boost => boost.Name, boost =>
+        {
+            var button = new GameObject("GameCanvas" + boost.Name).AddComponent<Button>();
+            new GameObject("FilledImage").AddComponent<Image>().transform.SetParent(button.transform);
+            return button;
+        });
+        var fill = buttons["BoostGoldBribeCIK"].GetComponentInChildren<Image>();
+        Game.instance._profile = profile;
+        ViewManager.instance.CreateView<TutorialUI>(true);
+        var view = new GameObject("GameCanvasBoosts").AddComponent<InGameBoostsViewScript>();
+        EngineLoop.RunFrame(0.02f);
+        Game.instance._session = StartLevel(profile);
+
+        buttons["BoostGoldBribeCIK"].onClick.Invoke();
+
+        Assert.False(buttons["BoostGoldBribeCIK"].enabled);
+        Assert.Equal(1, fill.fillAmount);
+
+        Object.Destroy(view.gameObject);
+        profile.BoostManager.SupplyBoost("BoostGoldBribeCIK", 1);
+        Assert.False(buttons["BoostGoldBribeCIK"].enabled);
+    }
+
+    [Fact]
+    public void BoostTogglesFollowTheChosenBoostsUntilTheirViewIsDestroyed()
+    {
+        var profile = TestGame.NewProfile();
+        ResourceManager.Instance.LoadResources();
+        var view = new GameObject("Boosts").AddComponent<BoostsViewScript>();
+        view.BoostsPanel = new GameObject("BoostsPanel");
+        view.BoostPrefab = new GameObject("BoostPrefab");
+        view.BoostPrefab.AddComponent<Toggle>().image = view.BoostPrefab.AddComponent<Image>();
+        EngineLoop.RunFrame(0.02f);
+        view.BoostSetup(profile);
+        var toggle = view.BoostsPanel.GetComponentsInChildren<Toggle>()[0];
+
+        profile.BoostManager.ChooseBoost(profile.BoostManager.AllBoosts[0].Name);
+        Assert.True(toggle.isOn);
+
+        Object.Destroy(view.gameObject);
+        profile.BoostManager.ResetBoost(profile.BoostManager.AllBoosts[0].Name);
+        Assert.True(toggle.isOn);
+    }
+
+    [Fact]
+    public void ACellShowsItsVoterOnlyUntilTheVoterLeaves()
+    {
+        var profile = TestGame.NewPlayer();
+        ResourceManager.Instance.LoadResources();
+        var views = new Dictionary<ICell, CellView>();
+        profile.SessionManager.SessionCreated += created =>
+        {
+            foreach (var cell in created.CikInfo.Cells)
+            {
+                // The board cell as the scene holds it: its content image and count text.
+                var cellObject = new GameObject(cell.Name);
+                new GameObject("ContentImage").AddComponent<Image>().transform.SetParent(cellObject.transform);
+                new GameObject("ContentCountText").AddComponent<TextMeshProUGUI>().transform.SetParent(cellObject.transform);
+                views[cell] = new CellView(cell);
+            }
+        };
+        var session = StartLevel(profile);
+        var voterCell = session.CikInfo.Cells.First(cell => cell.Content is IVoterController);
+        var voter = (IVoterController)voterCell.Content;
+        Assert.True(views[voterCell].IsCellHasValue(voter.Candidate.Name));
+
+        ((ICellController)voterCell).ResetContent();
+        voter.ChangeCandidate(session.CikInfo.OurCandidate);
+
+        Assert.False(views[voterCell].IsCellHasValue(session.CikInfo.OurCandidate.Name));
     }
 
     [Fact]

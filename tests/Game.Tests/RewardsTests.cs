@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using TMPro;
+using UnityEngine;
 using Xunit;
 
 public class RewardsTests
@@ -122,5 +124,40 @@ public class RewardsTests
         Assert.True(reward.SessionResult.LevelCompleted);
         Assert.Equal(profile.PersistentData.PostLevelCarouselItems, items);
         Assert.All(items, item => Assert.True(profile.Store.CanBeProcessed(item.Item)));
+
+        // The win screen's carousel is built before the engine starts it; starting keeps what was built.
+        ResourceManager.Instance.LoadResources();
+        var carousel = new GameObject("RandomPanel").AddComponent<RandomBoxRewards>();
+        carousel.column = 3;
+        carousel.GenerateThePaths(items, reward);
+        var place = GameObject.Find("GameObjMysteryPlace");
+        var mysteryReward = place.GetComponentsInChildren<Transform>().Single(child => child.gameObject != place).gameObject;
+        EngineLoop.RunFrame(0.02f);
+        Assert.True(mysteryReward != null);
+    }
+
+    [Fact]
+    public void InfoPopUpsAfterAnInstantlyClosedRewardShowTheInfoPanel()
+    {
+        var profile = TestGame.NewPlayer();
+        ResourceManager.Instance.LoadResources();
+        var info = new GameObject("PopUpInfoBakgroundImage");
+        var rewardPanel = new GameObject("PopUpRewardBakgroundImage");
+        ViewManager.instance.CreateView<PopUpUI>(true);
+        var popUp = ViewManager.View<PopUpUI>();
+        // Flagged for boosts and voices, it holds neither, so it has no rows to fly from.
+        var nothing = new ItemPack { Name = "Nothing", ItemType = ItemType.Boost | ItemType.Voices };
+
+        popUp.ShowRewardPopUpEx(nothing, null, andClose: true);
+        popUp.ShowPopUp(profile.BoostManager.AllBoosts[0], null);
+        Assert.True(info.activeInHierarchy);
+        Assert.False(rewardPanel.activeInHierarchy);
+
+        HelperUI.ClosePopUp();
+        popUp.ShowRewardPopUpEx(nothing, null, andClose: true);
+        popUp.ShowRewardPopUp(nothing, null);
+        Assert.True(info.activeInHierarchy);
+        Assert.Equal(profile.LocalizationManager.GetLocalizedString("CountryVictoryWindow.Reward"),
+            GameObject.Find("PopUpHeaderText").GetComponent<TextMeshProUGUI>().text);
     }
 }
