@@ -108,10 +108,10 @@ public static class HelperUI
     /// </summary>
     public static void ShowWindow(GameObject obj, bool hidePrev = true)
     {      
-        var wndw = Windows.SingleOrDefault(item => item == obj);
+        var window = Windows.SingleOrDefault(item => item == obj);
         
-        if (wndw != null)
-            Windows.Remove(wndw);
+        if (window != null)
+            Windows.Remove(window);
         Windows.Add(obj);
 
         SetEnableAndAnimate(obj, true);
@@ -183,17 +183,17 @@ public static class HelperUI
     /// </summary>
     public static void CloseWindow()
     {
-        GameObject pop = Windows.Count >= 1 ? Windows[Windows.Count - 1] : null;
-        if (pop != null)
+        GameObject window = Windows.Count >= 1 ? Windows[Windows.Count - 1] : null;
+        if (window != null)
         {
-            SetEnableAndAnimate(pop, false);
-            Windows.Remove(pop);
+            SetEnableAndAnimate(window, false);
+            Windows.Remove(window);
         }
 
-        pop = Windows.Count >= 1 ? Windows[Windows.Count - 1] : null;
-        if (pop != null)
+        window = Windows.Count >= 1 ? Windows[Windows.Count - 1] : null;
+        if (window != null)
         {
-            SetEnableAndAnimate(pop, true);
+            SetEnableAndAnimate(window, true);
         }
     }
 
@@ -350,8 +350,8 @@ public static class HelperUI
             }
         }
 
-        var textPros = obj.GetComponentsInChildren<TextMeshProUGUI>(true);
-        foreach (var t in textPros)
+        var tmpTexts = obj.GetComponentsInChildren<TextMeshProUGUI>(true);
+        foreach (var t in tmpTexts)
         {
             if (t.name == name)
             {
@@ -393,8 +393,8 @@ public static class HelperUI
             }
         }
 
-        var textProsas = obj.GetComponentsInChildren<TextMeshProUGUI>(true);
-        foreach (var t in textProsas)
+        var tmpTexts = obj.GetComponentsInChildren<TextMeshProUGUI>(true);
+        foreach (var t in tmpTexts)
         {
             if (t.name == name)
             {
@@ -453,8 +453,8 @@ public static class HelperUI
             }
         }
 
-        var textPros = obj.GetComponentsInChildren<TextMeshProUGUI>(true);
-        foreach (var t in textPros)
+        var tmpTexts = obj.GetComponentsInChildren<TextMeshProUGUI>(true);
+        foreach (var t in tmpTexts)
         {
             if (t.name == textName)
             {
