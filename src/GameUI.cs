@@ -85,9 +85,9 @@ public class GameUI : SingletonBehaviour<GameUI> {
 
 
         //close
-        var AllCandidatesCanvas2CloseButton =
+        var AllCandidatesCanvasCloseButton =
             GameObjectCache.Find("AllCandidatesCanvasCloseButton").GetComponent<Button>();
-        AllCandidatesCanvas2CloseButton.onClick.AddGameListener(() => {
+        AllCandidatesCanvasCloseButton.onClick.AddGameListener(() => {
             HelperUI.ClosePopUp();
         });
 
@@ -185,7 +185,7 @@ public class GameUI : SingletonBehaviour<GameUI> {
 
         SetupCountriesView();
 
-        var seletectedPack = _profile.PersistentData.ItemPacks.SingleOrDefault(item => item.Name == "StartPack");
+        var startPack = _profile.PersistentData.ItemPacks.SingleOrDefault(item => item.Name == "StartPack");
 
 
         var candidates = _profile.CandidateManager.GetAllOpenedCandidates();
@@ -193,10 +193,10 @@ public class GameUI : SingletonBehaviour<GameUI> {
         // The start pack is offered only while its first candidate is still unopened.
         // PackPurchased is subscribed here so that a successful purchase hides the offer.
         // SingleOrDefault throws if two packs share this name.
-        if ((seletectedPack.IsCandidateItemPack && candidates.SingleOrDefault(cand=> cand.Name==seletectedPack.Candidates[0].Name)==null)) {
+        if ((startPack.IsCandidateItemPack && candidates.SingleOrDefault(cand=> cand.Name==startPack.Candidates[0].Name)==null)) {
             _profile.Store.Purchased += PackPurchased;
-            SetupSpecialPack(seletectedPack);
-        } else if (seletectedPack.IsCandidateItemPack) {
+            SetupSpecialPack(startPack);
+        } else if (startPack.IsCandidateItemPack) {
             SetupSpecialPack(null);
         }
 
@@ -336,7 +336,7 @@ public class GameUI : SingletonBehaviour<GameUI> {
 
 
         // Single throws unless exactly one child button has this name.
-        var infoButton = FreeVoicesOfferObject.GetComponentsInChildren<Button>().Single(cntr => cntr.name == "OfferInfoButton");
+        var infoButton = FreeVoicesOfferObject.GetComponentsInChildren<Button>().Single(btn => btn.name == "OfferInfoButton");
         infoButton.onClick.RemoveAllListeners();
         infoButton.onClick.AddListener(() => {
             Action onInfoPressed = null;
@@ -543,18 +543,18 @@ public class GameUI : SingletonBehaviour<GameUI> {
         cand.GetComponent<Image>().PutSpriteToImage(stat.Name);
         
         cand.GetComponent<Image>().sprite = _resource.GetSprite(stat.Name); 
-        var lockImage = cand.GetComponentsInChildren<Image>().Single(cntr => cntr.name == "LockImage");
+        var lockImage = cand.GetComponentsInChildren<Image>().Single(img => img.name == "LockImage");
         lockImage.enabled = false;
-        var unlockButton = cand.GetComponentsInChildren<Button>().Single(cntr => cntr.name == "ScrollItemUnlockButton");
+        var unlockButton = cand.GetComponentsInChildren<Button>().Single(btn => btn.name == "ScrollItemUnlockButton");
         unlockButton.gameObject.SetActive(false);
 
         if (_profile.CandidateManager.IsPremiumCandidate(stat.Name)) {
-            var premFrameImage = cand.GetComponentsInChildren<Image>().Single(cntr => cntr.name == "PremFrameImage");
+            var premFrameImage = cand.GetComponentsInChildren<Image>().Single(img => img.name == "PremFrameImage");
             premFrameImage.enabled = true;
         }
 
-        var progressFullCandidateImage = cand.GetComponentsInChildren<Image>().Single(cntr => cntr.name == "CandidateProgressFullImage");
-        var progressFilledCandidateImage = cand.GetComponentsInChildren<Image>().Single(cntr => cntr.name == "CandidateProgressFilledImage");
+        var progressFullCandidateImage = cand.GetComponentsInChildren<Image>().Single(img => img.name == "CandidateProgressFullImage");
+        var progressFilledCandidateImage = cand.GetComponentsInChildren<Image>().Single(img => img.name == "CandidateProgressFilledImage");
 
         // Without stats for this country, the progress bars stay hidden.
         var countryProgress = stat.CountryStats.SingleOrDefault(item => item.Name == country);
@@ -583,21 +583,21 @@ public class GameUI : SingletonBehaviour<GameUI> {
     private GameObject getLockCandidate(CandidateStat stat, string country) {
         var cand = UnityEngine.Object.Instantiate(_resource.GetPrefab("ScrollItemPrefab"));
         cand.GetComponent<Image>().PutSpriteToImage(stat.Name);
-        var lockImage = cand.GetComponentsInChildren<Image>().Single(cntr => cntr.name == "LockImage");
+        var lockImage = cand.GetComponentsInChildren<Image>().Single(img => img.name == "LockImage");
         lockImage.enabled = true;
         // A black overlay at 30% alpha dims locked candidates.
         lockImage.color = new Color(0, 0, 0, 0.3f);
 
         if (_profile.CandidateManager.IsPremiumCandidate(stat.Name)) {
-            var premFrameImage = cand.GetComponentsInChildren<Image>().Single(cntr => cntr.name == "PremFrameImage");
+            var premFrameImage = cand.GetComponentsInChildren<Image>().Single(img => img.name == "PremFrameImage");
             premFrameImage.enabled = true;
         } else if (!_profile.CandidateManager.IsNativeCandidateForCountry(stat.Name, country)) {
-            var citizenshipImage = cand.GetComponentsInChildren<Image>().Single(cntr => cntr.name == "СitizenshipImage");
+            var citizenshipImage = cand.GetComponentsInChildren<Image>().Single(img => img.name == "СitizenshipImage");
             citizenshipImage.enabled = true;
         }
 
         var cost = _profile.CandidateManager.GetCandidateOpeningCostForCountry(stat.Name, country);
-        var unlockButton = cand.GetComponentsInChildren<Button>().Single(cntr => cntr.name == "ScrollItemUnlockButton");
+        var unlockButton = cand.GetComponentsInChildren<Button>().Single(btn => btn.name == "ScrollItemUnlockButton");
         unlockButton.enabled = true;
         unlockButton.onClick.AddGameListener(() => {
             var pack = ItemPackFactory.UnlockCandidateSingleItemPack(stat.Candidate.Name, country, cost);
@@ -609,7 +609,7 @@ public class GameUI : SingletonBehaviour<GameUI> {
             }
         });
 
-        var unlockText = cand.GetComponentsInChildren<Text>().Single(cntr => cntr.name == "ScrollItemUnlockText");
+        var unlockText = cand.GetComponentsInChildren<Text>().Single(t => t.name == "ScrollItemUnlockText");
         unlockText.text = cost.Voices + " voices";
         return cand;
     }
@@ -621,16 +621,16 @@ public class GameUI : SingletonBehaviour<GameUI> {
         var candidatesObjects = new List<GameObject>();
         // The caller's index is kept unless lastCandidate is found in this country's list. In that
         // case the list position of that candidate wins.
-        int ii = index;
+        int scrollIndex = index;
         foreach (var cand in candidates) {
             if (LastCandidate != null && LastCandidate == cand.Name) {
-                ii = candidates.IndexOf(cand);
+                scrollIndex = candidates.IndexOf(cand);
             }
 
             var candGO = getCandidate(cand, country);
             candidatesObjects.Add(candGO);
         }
-        CandidateScript.SetupScroll(candidatesObjects, ii);
+        CandidateScript.SetupScroll(candidatesObjects, scrollIndex);
     }
 
  
@@ -640,17 +640,17 @@ public class GameUI : SingletonBehaviour<GameUI> {
         var OpenCountries = _profile.GameStatData.OpenedCountries;
         var countriesObjects = new List<GameObject>();
 
-        int ii = 0;
+        int scrollIndex = 0;
         GameObject countryGO;
-        foreach (var cont in countries) {
+        foreach (var country in countries) {
             // The index stays 0 unless lastCountry matches a country by name.
-            if (lastCountry != null && lastCountry.Name == cont.Name) {
-                ii = countries.IndexOf(cont);
+            if (lastCountry != null && lastCountry.Name == country.Name) {
+                scrollIndex = countries.IndexOf(country);
             }
-            if (OpenCountries.Any(name => name == cont.Name)) {
-                countryGO = getOpenCountry(cont);
+            if (OpenCountries.Any(name => name == country.Name)) {
+                countryGO = getOpenCountry(country);
             } else {
-                countryGO = getLockCountry(cont);
+                countryGO = getLockCountry(country);
             }
             countriesObjects.Add(countryGO);
         }
@@ -659,7 +659,7 @@ public class GameUI : SingletonBehaviour<GameUI> {
         countryGO = UnityEngine.Object.Instantiate(_resource.GetPrefab("ComingSoonCountryItemPrefab"));
         countriesObjects.Add(countryGO);
 
-        CountriesScript.SetupScroll(countriesObjects, ii);
+        CountriesScript.SetupScroll(countriesObjects, scrollIndex);
     }
 
     private GameObject getOpenCountry(CountrySetting country) {
@@ -669,10 +669,10 @@ public class GameUI : SingletonBehaviour<GameUI> {
         HelperUI.SetSprite(countryGO, "CountryIconImage", country.Name + "_Unlock");
         HelperUI.SetText(countryGO,"CountryNameText", country.Name.AsCountryName());
         
-        var countCanPlayEhh = _profile.CandidateManager.PresidentsCountForCountry(country.Name);
-        HelperUI.SetText(countryGO, "CountryProgressPresidentText", countCanPlayEhh.ToString());
-        HelperUI.SetEnabled(countryGO, "CountryProgressPresidentImage", countCanPlayEhh > 0);
-        HelperUI.SetEnabled(countryGO, "CountryProgressPresidentText", countCanPlayEhh > 0);
+        var presidentsCount = _profile.CandidateManager.PresidentsCountForCountry(country.Name);
+        HelperUI.SetText(countryGO, "CountryProgressPresidentText", presidentsCount.ToString());
+        HelperUI.SetEnabled(countryGO, "CountryProgressPresidentImage", presidentsCount > 0);
+        HelperUI.SetEnabled(countryGO, "CountryProgressPresidentText", presidentsCount > 0);
 
         var chosenLevel = _profile.LevelManager.GetChosenLevelByCounty(country.Name);
         if (chosenLevel != null) {
@@ -853,9 +853,9 @@ public class GameUI : SingletonBehaviour<GameUI> {
             }
         }
 
-        var listcand = _profile.CandidateManager.GetAllCandidatesForCountry(country.Name);
+        var countryCandidates = _profile.CandidateManager.GetAllCandidatesForCountry(country.Name);
         // The candidate must belong to this country's list, otherwise nothing is chosen.
-        if (listcand.Find(item => item.Name == candidate.Name) == null) {
+        if (countryCandidates.Find(item => item.Name == candidate.Name) == null) {
             return;
         }
         
@@ -894,24 +894,24 @@ public class GameUI : SingletonBehaviour<GameUI> {
     private void SetupOptionsCanvas() {
 
         //Sound!
-        var btn1 = GameObjectCache.Find("SettingsSoundButton").GetComponent<Button>();
-        btn1.onClick.AddGameListener(()=>{
+        var soundButton = GameObjectCache.Find("SettingsSoundButton").GetComponent<Button>();
+        soundButton.onClick.AddGameListener(()=>{
             // Each tap flips the setting and redraws its checkbox from the new value.
             _profile.SoundManager.AllowSounds = !_profile.SoundManager.AllowSounds;
             HelperUI.SetEnabled(OptionsCanvas.gameObject, "SettingsSoundButtonBox", _profile.SoundManager.AllowSounds);
         });
         
         //Music!
-        var btn2 = GameObjectCache.Find("SettingsMusicButton").GetComponent<Button>();
-        btn2.onClick.AddGameListener(()=>{
+        var musicButton = GameObjectCache.Find("SettingsMusicButton").GetComponent<Button>();
+        musicButton.onClick.AddGameListener(()=>{
             _profile.SoundManager.AllowMusic = !_profile.SoundManager.AllowMusic;
             HelperUI.SetEnabled(OptionsCanvas.gameObject,"SettingsMusicButtonBox", _profile.SoundManager.AllowMusic);
         });
         
         //Purchases!
-        var btn3 = GameObjectCache.Find("SettingsPurchacesButton").GetComponent<Button>();
+        var purchasesButton = GameObjectCache.Find("SettingsPurchacesButton").GetComponent<Button>();
 
-        btn3.onClick.AddGameListener(()=> {
+        purchasesButton.onClick.AddGameListener(()=> {
             // Restore runs only when the store reports it is possible. Otherwise the tap does
             // nothing.
             if (_profile.Store.CanPurchasesBeRestored()) {
@@ -919,9 +919,9 @@ public class GameUI : SingletonBehaviour<GameUI> {
             }
         });
         //leaderboards
-        var btn4 = GameObjectCache.Find("SettingsLeaderBoardButton").GetComponent<Button>();
+        var leaderBoardButton = GameObjectCache.Find("SettingsLeaderBoardButton").GetComponent<Button>();
 
-        btn4.onClick.AddGameListener(()=>{
+        leaderBoardButton.onClick.AddGameListener(()=>{
             _profile.SocializationManager.ShowLeaderBoardProgress();
         });
         
