@@ -54,8 +54,7 @@ public class GameUI : SingletonBehaviour<GameUI> {
         var closeButton = GameObjectCache.Find("ChooseLevelCanvasCloseButton").GetComponent<Button>();
         closeButton.onClick.AddGameListener(() => {
             HelperUI.ShowWindow(ChooseCountryCanvas.gameObject, true);
-            var backimg = MainCanvas.gameObject;
-            HelperUI.SetSprite(backimg, "MainCanvasBackgroundChangedImage", "back_global_map");
+            HelperUI.SetSprite(MainCanvas.gameObject, "MainCanvasBackgroundChangedImage", "back_global_map");
         });
 
         var changeCandidateButton = GameObjectCache.Find("ChooseLevelCandidateChangeButton").GetComponent<Button>();
@@ -213,8 +212,7 @@ public class GameUI : SingletonBehaviour<GameUI> {
         }
 
 
-        var backImg = MainCanvas.gameObject;
-        HelperUI.SetSprite(backImg, "MainCanvasBackgroundChangedImage", "back_global_map");
+        HelperUI.SetSprite(MainCanvas.gameObject, "MainCanvasBackgroundChangedImage", "back_global_map");
 
         _profile.SessionManager.ComboRaised += (delta, mod, clicks, max) => {
             SetupCombo(clicks, max);
@@ -615,15 +613,13 @@ public class GameUI : SingletonBehaviour<GameUI> {
     }
 
     public void SetupCandidatesView(CountrySetting country, string lastCandidate = null, int index = 0) {
-        var LastCandidate = lastCandidate;
         var candidates = _profile.CandidateManager.GetAllCandidatesForCountry(country.Name);
-        var OpenedCandidates = _profile.CandidateManager.GetAllOpenedCandidates();
         var candidatesObjects = new List<GameObject>();
         // The caller's index is kept unless lastCandidate is found in this country's list. In that
         // case the list position of that candidate wins.
         int scrollIndex = index;
         foreach (var cand in candidates) {
-            if (LastCandidate != null && LastCandidate == cand.Name) {
+            if (lastCandidate != null && lastCandidate == cand.Name) {
                 scrollIndex = candidates.IndexOf(cand);
             }
 
@@ -751,8 +747,7 @@ public class GameUI : SingletonBehaviour<GameUI> {
         HelperUI.ShowWindow(ChooseLevelCanvas.gameObject);
         tutorUI.TryStartTutor(TutorialStage.ChooseTheCandidate);
 
-        var backimg = MainCanvas.gameObject;
-        HelperUI.SetSprite(backimg, "MainCanvasBackgroundChangedImage", country.Name + "_Lock");
+        HelperUI.SetSprite(MainCanvas.gameObject, "MainCanvasBackgroundChangedImage", country.Name + "_Lock");
 
         // The rating request fires only when this country matches the one recorded for rating.
         if (RateUsDialog.ShouldRate() && _profile.GameStatData.RateOnCountryOpen == country.Name) {
