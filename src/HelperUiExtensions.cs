@@ -5,8 +5,8 @@ public static class HelperUiExtensions
     /// <summary>
     /// Always localizes; text is used as the localization key.
     /// </summary>
-    public static void SetLocalizedText(this TextMeshProUGUI textWgt, string text)
+    public static void SetLocalizedText(this TextMeshProUGUI textComponent, string text)
     {
-        HelperUI.SetText(textWgt, text);
+        HelperUI.SetText(textComponent, text);
     }
 }
