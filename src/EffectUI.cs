@@ -80,11 +80,11 @@ public class EffectUI : View
 		// Reparenting with worldPositionStays false keeps the object's local values, so its
 		// position is overwritten right after with the computed start point.
 		obj.transform.SetParent(_effectCanvas.transform, false);
-		var startMove0 = getPosition (from);
-		var startMove1 = getPosition (to);
-		var startMove = (Vector2)startMove0;
+		var fromPosition = getPosition (from);
+		var toPosition = getPosition (to);
+		var startMove = (Vector2)fromPosition;
 		obj.transform.localPosition = (Vector3) startMove;
-		var mainMove = (Vector2)(startMove1-startMove0);
+		var mainMove = (Vector2)(toPosition-fromPosition);
 		var arcMove = new Vector2 (300f, 500f);
 		arcMove.x *= UnityEngine.Random.Range (-0.8f, 0.8f);
 		arcMove.y *= UnityEngine.Random.Range (-0.8f, 0.8f);
@@ -101,10 +101,10 @@ public class EffectUI : View
 		inst.transform.SetParent(_effectCanvas.transform, false);
 		HelperUI.SetText(inst, "EffectContentCountText", string.Empty);
 		HelperUI.SetSprite(inst, "EffectContentImage", name);
-		var startMove0 = getPosition (from);
-		var startMove1 = getPosition (to);
-		var startMove = (Vector2) startMove0;
-		var mainMove = (Vector2)(startMove1-startMove0);
+		var fromPosition = getPosition (from);
+		var toPosition = getPosition (to);
+		var startMove = (Vector2) fromPosition;
+		var mainMove = (Vector2)(toPosition-fromPosition);
 		var arcMove = new Vector2 (300f, 500f);
 		arcMove.x *= UnityEngine.Random.Range (-0.8f, 0.8f);
 		arcMove.y *= UnityEngine.Random.Range (-0.8f, 0.8f);
@@ -132,18 +132,18 @@ public class EffectUI : View
 		var text = (count > 0 ? "+" : "") + count;
 		HelperUI.SetSprite(inst, "EffectContentImage", name);
 		// Single throws unless the prefab has exactly one TextMeshProUGUI child with this name.
-		var countAndImage = inst.GetComponentsInChildren<TextMeshProUGUI> ().Single(cntr => cntr.name == "EffectContentCountText");
-		countAndImage.color = count > 0 ? Color.green : Color.red;
-		countAndImage.text = text;
+		var countText = inst.GetComponentsInChildren<TextMeshProUGUI> ().Single(child => child.name == "EffectContentCountText");
+		countText.color = count > 0 ? Color.green : Color.red;
+		countText.text = text;
         
-		var startMove0 = getPosition (from);
-		var startMove1 = getPosition (to);
-		var startMove = (Vector2) startMove0;
-		var mainMove = (Vector2)(startMove1-startMove0);
+		var fromPosition = getPosition (from);
+		var toPosition = getPosition (to);
+		var startMove = (Vector2) fromPosition;
+		var mainMove = (Vector2)(toPosition-fromPosition);
 		var arcMove = new Vector2 (300f, 300f);
 		arcMove.x *= UnityEngine.Random.Range (-0.8f, 0.8f);
 		arcMove.y *= UnityEngine.Random.Range (-0.8f, 0.8f);
-		inst.transform.localPosition = startMove0;
+		inst.transform.localPosition = fromPosition;
 		Action<GameObject, float> update = (gameObj, progress) => {
 			SimpleEffect.SimpleMove(gameObj, progress, startMove, mainMove, arcMove);
 		};
@@ -181,14 +181,14 @@ public class EffectUI : View
 			
 		HelperUI.SetSprite(inst, "BoostIconImage", name);
 
-		var startMove0 = getPosition (from);
-		var startMove1 = getPosition (to);
-		var startMove = (Vector2) startMove0;
-		var mainMove = (Vector2)(startMove1-startMove0);
+		var fromPosition = getPosition (from);
+		var toPosition = getPosition (to);
+		var startMove = (Vector2) fromPosition;
+		var mainMove = (Vector2)(toPosition-fromPosition);
 		var arcMove = new Vector2 (300f, 300f);
 		arcMove.x *= UnityEngine.Random.Range (-0.8f, 0.8f);
 		arcMove.y *= UnityEngine.Random.Range (-0.8f, 0.8f);
-		inst.transform.localPosition = startMove0;
+		inst.transform.localPosition = fromPosition;
 		// The boost icon is drawn at 1.7 times its prefab scale for the whole flight.
 		inst.transform.localScale = new Vector3 (1.7f, 1.7f, 1.7f);
 		Action<GameObject, float> update = (gameObj, progress) => {
@@ -221,12 +221,12 @@ public class EffectUI : View
         HelperUI.SetSprite(inst, "EffectContentImage", name+"_Simple");
 		HelperUI.SetText(inst, "EffectContentCountText", "x"+count);
 
-		var startMove0 = getPosition(from);
-		var startMove1 = getPosition (to);
-		inst.transform.localPosition = startMove0;
+		var fromPosition = getPosition(from);
+		var toPosition = getPosition (to);
+		inst.transform.localPosition = fromPosition;
 
-		var startMove = (Vector2) startMove0;
-		var mainMove = (Vector2)(startMove1-startMove0);
+		var startMove = (Vector2) fromPosition;
+		var mainMove = (Vector2)(toPosition-fromPosition);
 		var arcMove = new Vector2 (300f, 500f);
 		arcMove.x *= UnityEngine.Random.Range (-0.8f, 0.8f);
 		arcMove.y *= UnityEngine.Random.Range (-0.8f, 0.8f);
@@ -253,19 +253,19 @@ public class EffectUI : View
 
 		inst.transform.SetParent(_effectCanvas.transform, false);
 		inst.transform.localPosition = from;
-		var back = inst.GetComponentsInChildren<Image> ().Single(cntr => cntr.name == "back");
-		var countAndImage = inst.GetComponentsInChildren<TextMeshProUGUI> ().Single(cntr => cntr.name == "EffectContentCountText");
+		var back = inst.GetComponentsInChildren<Image> ().Single(child => child.name == "back");
+		var countText = inst.GetComponentsInChildren<TextMeshProUGUI> ().Single(child => child.name == "EffectContentCountText");
 		// An empty or null name keeps the prefab's default sprite.
 		if (!String.IsNullOrEmpty (name)) {
 			back.PutSpriteToImage (name);
 		}
-        countAndImage.text = description;
+        countText.text = description;
         // Positive descriptions are drawn in green and negative ones in red, using fixed RGB
         // values converted to the 0–1 range Unity colours expect.
         if (positive)
-			countAndImage.color = new Color (140f / 255f, 200f / 255f, 10f / 255f);
+			countText.color = new Color (140f / 255f, 200f / 255f, 10f / 255f);
 		if (!positive)
-			countAndImage.color = new Color (247f / 255f, 42f / 255f, 19f / 255f);
+			countText.color = new Color (247f / 255f, 42f / 255f, 19f / 255f);
 		var startMove = from;
 		var mainMove = to - from;
 		var arcMove = new Vector2 (0, 0);
@@ -290,16 +290,16 @@ public class EffectUI : View
 		var inst = StaticSingleton<PrefabCache>.Instance.Instantiate("EffectContentFlyPrefab");
 		inst.transform.SetParent(_effectCanvas.transform, false);
 		inst.transform.localPosition = from;
-		var image = inst.GetComponentsInChildren<Image> ().Single(cntr => cntr.name == "EffectContentImage");
-		var countAndImage = inst.GetComponentsInChildren<TextMeshProUGUI> ().Single(cntr => cntr.name == "EffectContentCountText");
+		var image = inst.GetComponentsInChildren<Image> ().Single(child => child.name == "EffectContentImage");
+		var countText = inst.GetComponentsInChildren<TextMeshProUGUI> ().Single(child => child.name == "EffectContentCountText");
 		if (!String.IsNullOrEmpty (name)){
 			image.PutSpriteToImage (name);
 		}
-        countAndImage.text = description;
+        countText.text = description;
 		if (positive)
-			countAndImage.color = new Color (140f / 255f, 200f / 255f, 10f / 255f);
+			countText.color = new Color (140f / 255f, 200f / 255f, 10f / 255f);
 		if (!positive)
-			countAndImage.color = new Color (247f / 255f, 42f / 255f, 19f / 255f);
+			countText.color = new Color (247f / 255f, 42f / 255f, 19f / 255f);
 		var startMove = from;
 		var mainMove = to - from;
 		var arcMove = new Vector2 (0, 0);
