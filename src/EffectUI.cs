@@ -59,8 +59,7 @@ public class EffectUI : View
 		Action<GameObject, float> update = (gameObj, progress) => {
 			SimpleEffect.SimpleMove(gameObj, progress, startMove, mainMove, arcMove);
 		};
-		var effect = new SimpleEffect(inst, duration, update, finishCallback);
-		_addEffects.Add(effect);
+		_addEffects.Add(new SimpleEffect(inst, duration, update, finishCallback));
 	}
 	/// <summary>
 	/// Sums localPosition up the whole parent chain, ignoring scale and rotation, so the result
@@ -91,8 +90,7 @@ public class EffectUI : View
 		Action<GameObject, float> update = (gameObj, progress) => {
 			SimpleEffect.SimpleMove(gameObj, progress, startMove, mainMove, arcMove);
 		};
-		var effect = new SimpleEffect(obj, duration, update, finishCallback);
-		_addEffects.Add(effect);
+		_addEffects.Add(new SimpleEffect(obj, duration, update, finishCallback));
 	}
 	public void FlyCandidateEffect(string name, GameObject from, Action finishCallback = null, float duration = 1f)
 	{
@@ -111,8 +109,7 @@ public class EffectUI : View
 		Action<GameObject, float> update = (gameObj, progress) => {
 			SimpleEffect.SimpleMove(gameObj, progress, startMove, mainMove, arcMove);
 		};
-		var effect = new SimpleEffect(inst, duration, update, finishCallback);
-		_addEffects.Add(effect);
+		_addEffects.Add(new SimpleEffect(inst, duration, update, finishCallback));
 	}
 	public void FlyGameCandidateEffect(
 		string name,
@@ -147,8 +144,7 @@ public class EffectUI : View
 		Action<GameObject, float> update = (gameObj, progress) => {
 			SimpleEffect.SimpleMove(gameObj, progress, startMove, mainMove, arcMove);
 		};
-		var effect = new SimpleEffect(inst, duration, update, finishCallback);
-		_addEffects.Add(effect);
+		_addEffects.Add(new SimpleEffect(inst, duration, update, finishCallback));
 	}
 	public void FlyGameBoostEffect(
 		string name,
@@ -194,8 +190,7 @@ public class EffectUI : View
 		Action<GameObject, float> update = (gameObj, progress) => {
 			SimpleEffect.SimpleMove(gameObj, progress, startMove, mainMove, arcMove);
 		};
-		var effect = new SimpleEffect(inst, duration, update, finishCallback);
-		_addEffects.Add(effect);
+		_addEffects.Add(new SimpleEffect(inst, duration, update, finishCallback));
 	}
 	public void FlyBoost(int count, GameObject from, string name, Action finishCallback = null, float duration = 1f)
 	{
@@ -210,8 +205,7 @@ public class EffectUI : View
 		// With no caller-supplied callback, the target boost widget is refreshed on arrival;
 		// Single throws if the profile has no boost with this name or has more than one.
 		if (finishCallback == null) {
-			var stats = _profile.BoostManager.AllBoosts;
-			var stat = stats.Single(iter => iter.Name == name);
+			var stat = _profile.BoostManager.AllBoosts.Single(iter => iter.Name == name);
 			finishCallback = () => {
 				InGameBoostsViewScript.updateBoostStat(to, stat);
 			};
@@ -233,8 +227,7 @@ public class EffectUI : View
 		Action<GameObject, float> update = (gameObj, progress) => {
 			SimpleEffect.SimpleMove(gameObj, progress, startMove, mainMove, arcMove);
 		};
-		var effect = new SimpleEffect(inst, duration, update, finishCallback);
-		_addEffects.Add(effect);
+		_addEffects.Add(new SimpleEffect(inst, duration, update, finishCallback));
 	}
 	public void FlyGameContentEffect(string name, string description, Vector2 from, bool positive = true, Action finishCallback = null, float duration = 1f)
 	{
@@ -275,8 +268,7 @@ public class EffectUI : View
 		Action<GameObject, float> update = (gameObj, progress) => {
 			SimpleEffect.SimpleMove(gameObj, progress, startMove, mainMove, arcMove);
 		};
-		var effect = new SimpleEffect(inst, duration, update, finishCallback);
-		_addEffects.Add(effect);
+		_addEffects.Add(new SimpleEffect(inst, duration, update, finishCallback));
     }
 	public void FlyContentEffect(
 		string name,
@@ -307,8 +299,7 @@ public class EffectUI : View
 		Action<GameObject, float> update = (gameObj, progress) => {
 			SimpleEffect.SimpleMove(gameObj, progress, startMove, mainMove, arcMove);
 		};
-		var effect = new SimpleEffect(inst, duration, update, finishCallback);
-		_addEffects.Add(effect);
+		_addEffects.Add(new SimpleEffect(inst, duration, update, finishCallback));
 	}
 
     void UpdateBoosts()
@@ -319,8 +310,7 @@ public class EffectUI : View
             // Setup to appear in the panel.
             if (!BoostInst.ContainsKey(item.Name))
                 continue;
-			var stat = item;
-            InGameBoostsViewScript.updateBoostStat(BoostInst[item.Name], stat);
+            InGameBoostsViewScript.updateBoostStat(BoostInst[item.Name], item);
         }
     }
 
