@@ -26,12 +26,11 @@ public class SimpleEffect
         FinishCallback = finishCallback;
     }
 
-    public static void SimpleMove(GameObject obj, float progress, Vector2 start, Vector2 SimpleMove, Vector2 MoveArc)
+    public static void SimpleMove(GameObject obj, float progress, Vector2 start, Vector2 mainMove, Vector2 arcMove)
     {
-        // Linear move from start by SimpleMove plus a sine arc that is zero at both ends and full
-        // MoveArc at progress 0.5.
-        var offset = start + (progress * SimpleMove) + ((float)Math.Sin(progress * Math.PI) * MoveArc);
-        obj.transform.localPosition = offset;
+        // Linear move from start by mainMove plus a sine arc that is zero at both ends and full
+        // arcMove at progress 0.5.
+        obj.transform.localPosition = start + (progress * mainMove) + ((float)Math.Sin(progress * Math.PI) * arcMove);
     }
 
     public void Update(float dt)
