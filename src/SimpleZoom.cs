@@ -43,14 +43,14 @@ public class SimpleZoom : MonoBehaviour
             // full diagonal adds 1 to the scale.
             deltaMagnitudeDiff /= canvas.rect.size.magnitude;
 
-            Vector3 k = canvas.transform.localScale;
-            k.x -= deltaMagnitudeDiff;
+            Vector3 scale = canvas.transform.localScale;
+            scale.x -= deltaMagnitudeDiff;
             // The scale is kept between 1 and 2, and y follows x so the aspect ratio stays the
             // same.
-            k.x = Mathf.Max(k.x, 1f);
-            k.x = Mathf.Min(k.x, 2f);
-            k.y = k.x;
-            canvas.transform.localScale = k;
+            scale.x = Mathf.Max(scale.x, 1f);
+            scale.x = Mathf.Min(scale.x, 2f);
+            scale.y = scale.x;
+            canvas.transform.localScale = scale;
         }
         else if (Input.touchCount == 1)
         {
