@@ -233,7 +233,7 @@ public class TutorialUI : View
     {
         // Single throws unless exactly one TextMeshProUGUI named "TutorialTextDescription" is
         // under the tutor canvas.
-        TextMeshProUGUI label = _tutorCanvas.GetComponentsInChildren<TextMeshProUGUI>().Single(cntr => cntr.name == "TutorialTextDescription");
+        TextMeshProUGUI label = _tutorCanvas.GetComponentsInChildren<TextMeshProUGUI>().Single(child => child.name == "TutorialTextDescription");
 
         HelperUI.SetText(label, _tutorial.CurrentTutorial.AsTutorialDescription());
         label.enabled = true;
@@ -274,7 +274,7 @@ public class TutorialUI : View
     {
         var go = GameObjectCache.Find("CandidatesScrollView");
 
-        var text = _tutorCanvas.GetComponentsInChildren<TextMeshProUGUI>().Single(cntr => cntr.name == "TutorialTextDescription");
+        var text = _tutorCanvas.GetComponentsInChildren<TextMeshProUGUI>().Single(child => child.name == "TutorialTextDescription");
         // Moves the tip down 100 units for this stage. StopUnlockCandidateTutor takes the same 100
         // back, so the two calls must stay paired or the label drifts.
         text.transform.localPosition += new Vector3(0, -100, 0);
@@ -285,7 +285,7 @@ public class TutorialUI : View
 
     public void StopUnlockCandidateTutor()
     {
-        var text = _tutorCanvas.GetComponentsInChildren<TextMeshProUGUI>().Single(cntr => cntr.name == "TutorialTextDescription");
+        var text = _tutorCanvas.GetComponentsInChildren<TextMeshProUGUI>().Single(child => child.name == "TutorialTextDescription");
         text.transform.localPosition -= new Vector3(0, -100, 0);
 
         var go = GameObjectCache.Find("CandidatesScrollView");
@@ -400,8 +400,7 @@ public class TutorialUI : View
         var originalParent = GameObjectCache.Find("GameCanvasContentTransform");
         foreach (var candidate in CandidatesCells)
         {
-            var immutableCandidate = candidate;
-            immutableCandidate.transform.SetParent(originalParent.transform, false);
+            candidate.transform.SetParent(originalParent.transform, false);
         }
 
         // Restore runs after reparenting, because a sibling index only means something under the
@@ -470,8 +469,7 @@ public class TutorialUI : View
         var originalParent = GameObjectCache.Find("GameCanvasContentTransform");
         foreach (var candidate in CandidatesCells)
         {
-            var immutableCandidate = candidate;
-            immutableCandidate.transform.SetParent(originalParent.transform, false);
+            candidate.transform.SetParent(originalParent.transform, false);
         }
 
         foreach (var action in ProcessWhenTutorStop)
