@@ -70,7 +70,7 @@ public class StatisticsUI : View
     {
         _game = SingletonBehaviour<Game>.instance;
         _gameui = SingletonBehaviour<GameUI>.instance;
-        _resource = StaticSingleton<ResourceManager>.Instance;;
+        _resource = StaticSingleton<ResourceManager>.Instance;
         _profile = _resource.Profile;
 
 		// This menu button resumes the game and does not go to the menu. _gamePauseMenuButton2 is
@@ -172,8 +172,7 @@ public class StatisticsUI : View
 
         if (_currentReward.SessionResult.Result == SessionResult.Lose)
         {
-            GameObject g1 = _gameLoseCanvas.gameObject;
-            HelperUI.SetSprite(g1, "GameLoseRestartButton", "green_button");
+            HelperUI.SetSprite(_gameLoseCanvas.gameObject, "GameLoseRestartButton", "green_button");
 
             _gameRewardInfoText.SetActive(true);
             _gameRewardEnableButton.SetActive(false);
@@ -199,8 +198,8 @@ public class StatisticsUI : View
     {
         // Random.Range with int arguments excludes the maximum, so the index always stays within
         // 0..Count-1.
-        string localized = _pausedPhrases[UnityEngine.Random.Range(0, _pausedPhrases.Count)];
-        HelperUI.SetText(_gamePauseCanvas.gameObject, "GamePauseRandomText", localized);
+        string phraseKey = _pausedPhrases[UnityEngine.Random.Range(0, _pausedPhrases.Count)];
+        HelperUI.SetText(_gamePauseCanvas.gameObject, "GamePauseRandomText", phraseKey);
         HelperUI.ShowPopUp(_gamePauseCanvas.gameObject);
 		_onBack = onBack;
     }
