@@ -35,9 +35,9 @@ public class CellView
         // Single throws unless exactly one child Image is named "ContentImage"; the same holds for
         // "ContentCountText" below.
         ContentImage = CellObject.GetComponentsInChildren<Image>()
-            .Single(cntr => cntr.name == "ContentImage");
+            .Single(img => img.name == "ContentImage");
         ContentCountText = CellObject.GetComponentsInChildren<TextMeshProUGUI>()
-            .Single(cntr => cntr.name == "ContentCountText");
+            .Single(text => text.name == "ContentCountText");
         ContentCountText.enabled = false;
 
         // Subscribes to the cell's content events; Dispose removes these two handlers.
@@ -283,20 +283,20 @@ public class CellView
         }
 
         string titleText = mysteryBox.Definition.Name;
-        // This name is replaced with a signed value only in the voice cases; the boost cases leave
-        // it unused.
-        string boostName = $"MysteryBox.{mysteryBox.Definition.Name}";
+        // This is replaced with a signed value only in the voice cases; the boost cases leave it
+        // unused.
+        string description = $"MysteryBox.{mysteryBox.Definition.Name}";
 
         switch (mysteryBox.Definition.Content)
         {
             case MysteryBoxContent.AddVoice:
                 PlayParticles(ParticleType.Voice);
-                boostName = " +" + mysteryBox.Definition.Value;
-                _effectui.FlyGameVoiceEffect(titleText, boostName, CellObject.transform.localPosition);
+                description = " +" + mysteryBox.Definition.Value;
+                _effectui.FlyGameVoiceEffect(titleText, description, CellObject.transform.localPosition);
                 break;
             case MysteryBoxContent.DecVoice:
-                boostName = " -" + mysteryBox.Definition.Value;
-                _effectui.FlyGameVoiceEffect(titleText, boostName, CellObject.transform.localPosition, false);
+                description = " -" + mysteryBox.Definition.Value;
+                _effectui.FlyGameVoiceEffect(titleText, description, CellObject.transform.localPosition, false);
                 break;
             case MysteryBoxContent.OwnCandidate:
                 PlayParticles(ParticleType.Positive);
@@ -409,12 +409,12 @@ public class CellView
         return false;
     }
 
-    protected void MisteryBoxAppeared(IMysteryBox misterBox)
+    protected void MisteryBoxAppeared(IMysteryBox mysteryBox)
     {
         ContentImage.PutSpriteToImage("mistery_box");
     }
 
-    protected void MisteryBoxDisapeared(IMysteryBox misterBox)
+    protected void MisteryBoxDisapeared(IMysteryBox mysteryBox)
     {
         ClearCell();
     }
