@@ -63,15 +63,15 @@ public class CellsCreator : SingletonBehaviour<CellsCreator>
         // The content image is lifted by one cell height above the cell.
         targetVector.y = cell.GetComponent<RectTransform>().rect.height;
 
-        var cellBoxContainer = cell.GetComponentsInChildren<Image>().Single(cntr => cntr.name == "ContentImage");
-        cellBoxContainer.transform.localPosition = targetVector;
+        var contentImage = cell.GetComponentsInChildren<Image>().Single(img => img.name == "ContentImage");
+        contentImage.transform.localPosition = targetVector;
         var profile = Game.instance._profile;
 
         // With no last chosen level the prefab's default box sprite is kept.
-        var lemLevel = profile.LevelManager.GetLastChosenLevel();
-        if(lemLevel != null)
+        var lastChosenLevel = profile.LevelManager.GetLastChosenLevel();
+        if(lastChosenLevel != null)
         {
-            cell.SetSprite("CellBoxImage", lemLevel.Country.Name + "_Game");
+            cell.SetSprite("CellBoxImage", lastChosenLevel.Country.Name + "_Game");
         }
 
         return cell;
