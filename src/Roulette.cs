@@ -56,7 +56,7 @@ public class Roulette : MonoBehaviour
     List<int> tryCosts = new List<int>{20,30,40,50};
     Vector3 nullAngle = new Vector3(0, 0, 0);
     private string rotateBtnTextMaskSimple;
-    private Button HUd;
+    private Button hudButton;
     private int tryNumber;
     /// <summary>
     /// Sector i gets SectorType i, so the enum order must match the order of the sectors on the
@@ -113,7 +113,7 @@ public class Roulette : MonoBehaviour
             rotateBtnText.text = string.Format(rotateBtnTextMask, tryCosts[tryNumber]);
         }
         canvasLastChance = GameObjectCache.Find("GameLastChanceCanvas").GetComponent<Canvas>();
-        HUd = GameObjectCache.Find("MainCanvasHudForLastChance").GetComponent<Button>();
+        hudButton = GameObjectCache.Find("MainCanvasHudForLastChance").GetComponent<Button>();
 
         Action onClose = () =>
         {
@@ -173,7 +173,7 @@ public class Roulette : MonoBehaviour
     {
         rotateButton.enabled = false;
         closeButton.enabled = false;
-        HUd.enabled = false;
+        hudButton.enabled = false;
        
     }
     void EnableAllUi()
@@ -188,7 +188,7 @@ public class Roulette : MonoBehaviour
         }
         rotateButton.enabled = true;
         closeButton.enabled = true;
-        HUd.enabled = true;
+        hudButton.enabled = true;
        
     }
     /// <summary>
@@ -227,39 +227,39 @@ public class Roulette : MonoBehaviour
         if (!Game.instance._profile.LastChance.WasFirstLastChanceWin)
         {
             var type = SectorType.VoicesWin;
-            var don = Reward.ScoreToWin;
-            if (don>8)
+            var scoreToWin = Reward.ScoreToWin;
+            if (scoreToWin>8)
             {
                 type = SectorType.VoicesWin;
-            } else if (don > 5)
+            } else if (scoreToWin > 5)
             {
                 type = (SectorType) UnityEngine.Random.Range(4, 6);
             }
-            else if (don > 3)
+            else if (scoreToWin > 3)
             {
                 type = (SectorType)UnityEngine.Random.Range(3, 6);
             }
-            else if (don > 2)
+            else if (scoreToWin > 2)
             {
                 type = (SectorType)UnityEngine.Random.Range(2, 6);
             }
-            else if (don > 1)
+            else if (scoreToWin > 1)
             {
                 type = (SectorType) UnityEngine.Random.Range(1, 6);
             }
-            else  if (don == 1)
+            else  if (scoreToWin == 1)
             {
                 type = (SectorType) UnityEngine.Random.Range(0, 6);
             }
             // GetItem is called here although the free spin does not use its result.
-            var rew = Reward.GetItem();
+            var item = Reward.GetItem();
             Rotate(type, 2f, null);
             Debug.Log("Type = " + type.ToString());
-            Debug.Log("count= " +don.ToString());
+            Debug.Log("count= " +scoreToWin.ToString());
         } else
         {
-            var rew = Reward.GetItem();
-            Rotate((SectorType)rew, 2f, null);
+            var item = Reward.GetItem();
+            Rotate((SectorType)item, 2f, null);
         }
 
     }
