@@ -64,7 +64,7 @@ public class Roulette : MonoBehaviour
     /// </summary>
     void SetupSectors()
     {
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < RouletteSector.SectorCount; i++)
         {
             Sectors[i].SectorObject = GameObjects[Sectors[i].Number - 1];
             Sectors[i].Type = (SectorType)i;
@@ -210,7 +210,7 @@ public class Roulette : MonoBehaviour
         var progressBar = GameObjectCache.Find("GameCanvasProgressFilledImage").GetComponent<Image>();
         var progressText = GameObjectCache.Find("GameCanvasProgressFilledText").GetComponent<TMPro.TextMeshProUGUI>();
         progressText.text = Reward.Score +"/" + Session.ChosenLevel.Level.Level.WinVotersCount;
-        progressBar.fillAmount = (float)Reward.Score / (float)Session.ChosenLevel.Level.Level.WinVotersCount;
+        progressBar.fillAmount = (float)Reward.Score / Session.ChosenLevel.Level.Level.WinVotersCount;
         // Once the win is reached the progress bar goes back to the game canvas, as the close
         // button does.
         if (Reward.ScoreToWin<=0)
@@ -253,13 +253,13 @@ public class Roulette : MonoBehaviour
             }
             // GetItem is called here although the free spin does not use its result.
             var item = Reward.GetItem();
-            Rotate(type, 2f, null);
+            Rotate(type, Duration, null);
             Debug.Log("Type = " + type.ToString());
             Debug.Log("count= " +scoreToWin.ToString());
         } else
         {
             var item = Reward.GetItem();
-            Rotate((SectorType)item, 2f, null);
+            Rotate((SectorType)item, Duration, null);
         }
 
     }
