@@ -380,7 +380,7 @@ public class PopUpUI : View
 		{
 			var itemName = b.Name.UnCountableName();
 			// Single throws unless exactly one boost matches the name.
-			var boost = _profile.BoostManager.AllBoosts.Single(cntr => cntr.Name == itemName);
+			var boost = _profile.BoostManager.AllBoosts.Single(stat => stat.Name == itemName);
 			AddItem(boost.Boost.Name, boost.Boost.Name.AsBoostName(), boost.AsBoostDescription(), asReward, false, "x" + b.Count);
 		}
 		if (pack.Boosts.Count == 1)
