@@ -136,10 +136,8 @@ public class RandomBoxRewards : MonoBehaviour
         }
 
 		if (instPrefabs != null) {
-				GameObject item;
 				foreach (var prefab in instPrefabs) {
-						item = prefab;
-						Destroy(item.gameObject);
+						Destroy(prefab.gameObject);
 				}
 		}
 
@@ -320,7 +318,7 @@ public class RandomBoxRewards : MonoBehaviour
               
                 
 		var objToFly = getRandomReward(anim.pack);
-		objToFly.transform.localPosition = new Vector2((int)0, (int)0);
+		objToFly.transform.localPosition = new Vector2(0, 0);
 		
 		ViewManager.View<EffectUI>().FlyObject(objToFly, anim.obj, objParent, cb);	
 	}
@@ -343,7 +341,7 @@ public class RandomBoxRewards : MonoBehaviour
 		var obj = Instantiate(_resource.GetPrefab("RandomPrefab"));
 		HelperUI.SetEnabled(obj, "BackImage", false);
 		obj.transform.SetParent(parent.transform, false);
-		obj.transform.localPosition = new Vector2((int)0, (int)0);
+		obj.transform.localPosition = new Vector2(0, 0);
 
         RemoveableRewardList.Add(obj);
 
@@ -360,7 +358,7 @@ public class RandomBoxRewards : MonoBehaviour
 	private GameObject getRandomReward(ItemPack pack) {
 		var obj = Instantiate(_resource.GetPrefab("RandomPrefab"));
 		HelperUI.SetEnabled(obj, "BackImage", false);
-		obj.transform.localPosition = new Vector2((int)0, (int)0);
+		obj.transform.localPosition = new Vector2(0, 0);
 		SetupRewards(obj, pack);
 
 		if (obj.GetComponent<Animator>()) {
@@ -373,7 +371,7 @@ public class RandomBoxRewards : MonoBehaviour
 		var obj = Instantiate(_resource.GetPrefab("RandomPrefab"));
 		HelperUI.SetEnabled(obj, "BackImage", false);
 		obj.transform.SetParent(parent.transform, false);
-		obj.transform.localPosition = new Vector2((int)0, (int)0);
+		obj.transform.localPosition = new Vector2(0, 0);
         RemoveableRewardList.Add(obj);
         SetupRewards(obj, pack);
 
