@@ -25,7 +25,7 @@ public class AllCandidatesScroll : MonoBehaviour
     private ResourceManager _resource;
     private float RectControlMaxDistance;
 
-    private Game _gameui;
+    private Game _game;
     private Profile _profile;
 
     private void Awake()
@@ -36,8 +36,8 @@ public class AllCandidatesScroll : MonoBehaviour
     private void Start()
     {
         _resource = StaticSingleton<ResourceManager>.Instance;
-        _gameui = SingletonBehaviour<Game>.instance;
-        _profile = _gameui._profile;
+        _game = SingletonBehaviour<Game>.instance;
+        _profile = _game._profile;
     }   
 
     private void SetupCountryPrefab(GameObject obj, CountrySetting setting, bool isPrezident)
