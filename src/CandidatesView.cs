@@ -232,14 +232,14 @@ public class CandidatesView : MonoBehaviour
                 var isLocked = i > 0 ? !levels[i - 1].IsCompleted : false;
 
                 var obj = getLevel(index, levels[i].Level, size, levels[i].IsCompleted, isLocked);
-                var presidentLevelSetting = levels[i];
+                var levelStat = levels[i];
 
 				AddButtonComponent(obj);
 
 				obj.GetComponent<Button>().onClick.AddGameListener(() =>
 				{
 					// A locked level passes a null candidate to the press handler.
-					_gameui.LevelsItemPressed(country, isLocked ? null : candidate, presidentLevelSetting, obj);
+					_gameui.LevelsItemPressed(country, isLocked ? null : candidate, levelStat, obj);
 				});
 
                 obj.transform.SetParent(transform, false);
