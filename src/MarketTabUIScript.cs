@@ -85,7 +85,7 @@ public class MarketTabUIScript : MonoBehaviour
     /// <summary>
     /// Returns null when the tab has no ScrollContentSimple.
     /// </summary>
-    public ScrollContentSimple GetSnapScrollScript(int index)
+    public ScrollContentSimple GetScrollContent(int index)
     {
         var tab = Tabs[index];
         var script = tab.GetComponentInChildren<ScrollContentSimple>();

@@ -48,9 +48,9 @@ public class MarketUI : View
 	/// </summary>
 	public void RefreshContent()
 	{
-		_shopScript.GetSnapScrollScript(0).SetupScroll(getVoicesOffers());
-		_shopScript.GetSnapScrollScript(1).SetupScroll(getBoostsOffers());
-		_shopScript.GetSnapScrollScript(2).SetupScroll(getCandidatesOffers());
+		_shopScript.GetScrollContent(0).SetupScroll(getVoicesOffers());
+		_shopScript.GetScrollContent(1).SetupScroll(getBoostsOffers());
+		_shopScript.GetScrollContent(2).SetupScroll(getCandidatesOffers());
 	}
 
 	/// <summary>
@@ -66,7 +66,7 @@ public class MarketUI : View
 		{
 			// The rebuild drops candidates the player now owns, because getCandidatesOffers skips
 			// packs whose name matches an opened candidate.
-			_shopScript.GetSnapScrollScript(2).SetupScroll(getCandidatesOffers());
+			_shopScript.GetScrollContent(2).SetupScroll(getCandidatesOffers());
 		}
 	}
 
@@ -123,13 +123,13 @@ public class MarketUI : View
 	void UpdateOfferObject(GameObject obj, ItemPack pack)
 	{
 		// Each Single call throws unless exactly one child carries that name.
-		string cntName = HelperUI.UnCountableName(pack.Name);
+		string spriteName = HelperUI.UnCountableName(pack.Name);
 
 		var _offerSprite = obj.GetComponentsInChildren<Image>().Single(cntr => cntr.name == "OfferSprite");
 		var _offerCount = obj.GetComponentsInChildren<TextMeshProUGUI>().Single(cntr => cntr.name == "OfferCount");
 		var _offerCost = obj.GetComponentsInChildren<TextMeshProUGUI>().Single(cntr => cntr.name == "OfferCost");
 
-		_offerSprite.PutSpriteToImage(cntName);		
+		_offerSprite.PutSpriteToImage(spriteName);		
 		_offerSprite.enabled = true;
 		_offerCost.enabled = false;
 
@@ -331,7 +331,7 @@ public class MarketUI : View
 		foreach( var item in _profile.PersistentData.ItemPacks )
 		{
 			if(item.IsCandidateItemPack &&
-			   allCandidates.SingleOrDefault(iter => iter.Name == item.Name) == null &&
+			   allCandidates.SingleOrDefault(cand => cand.Name == item.Name) == null &&
 			   !item.Hidden )
 
 			{
