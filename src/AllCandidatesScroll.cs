@@ -188,7 +188,7 @@ public class AllCandidatesScroll : MonoBehaviour
         var Width = contentRect.rect.width - (column + 1) * offset;
         Width /= column;
 
-        Count = (int)settings.Count;
+        Count = settings.Count;
         var prefab = _resource.GetPrefab("AllCandidatePrefab");
         var stats = _profile.CandidateManager.GetAllOpenedCandidates();
         int index = 0;
