@@ -130,9 +130,7 @@ public class AllCandidatesScroll : MonoBehaviour
     /// </summary>
     private void SetupCandidatePrefab(GameObject obj, CandidateSetting setting, CandidateStat stat)
     {
-        // Captures a local copy for the click lambda.
-        var st = stat;
-        obj.GetComponent<Button>().onClick.AddGameListener(() => { onCandidateInfo(obj, st); });
+        obj.GetComponent<Button>().onClick.AddGameListener(() => { onCandidateInfo(obj, stat); });
         if (stat != null)
         {
             obj.SetGameObjectEnabled("ContentLockBackgroundImage", false);
@@ -294,7 +292,7 @@ public class AllCandidatesScroll : MonoBehaviour
         var cellSize = LevelCreator.getCellSize(geometry.Row, geometry.Column, objSize.x, 0f);
         var points = LevelCreator.CreateDynamicLevelPoints(geometry.Row, geometry.Column, geometry.Skip, objSize.x, 0f);
 
-        var cellsImages = GenerateObjects(points, obj.transform, "ScrollLevelItemPrefab", cellSize);
+        GenerateObjects(points, obj.transform, "ScrollLevelItemPrefab", cellSize);
     }
 
     private GameObject getLevel(LevelStat level, Vector2 size)

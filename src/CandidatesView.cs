@@ -126,7 +126,7 @@ public class CandidatesView : MonoBehaviour
         var cellSize = LevelCreator.getCellSize(geometry.Row, geometry.Column, size.x, 0f);
         var points = LevelCreator.CreateDynamicLevelPoints(geometry.Row, geometry.Column, geometry.Skip, size.x, 0f);
 
-        var cellsImages = GenerateObjects(points, obj.transform, "ScrollLevelItemPrefab", cellSize);
+        GenerateObjects(points, obj.transform, "ScrollLevelItemPrefab", cellSize);
     }
 	
     /// <summary>
@@ -202,7 +202,6 @@ public class CandidatesView : MonoBehaviour
             foreach (var level in country.LevelSettings)
             {
                 var obj = getLevel(index, level, size, false, true);
-                var levelSetting = level;
 
                 AddButtonComponent(obj);
 

@@ -88,7 +88,6 @@ public class MarketTabUIScript : MonoBehaviour
     public ScrollContentSimple GetScrollContent(int index)
     {
         var tab = Tabs[index];
-        var script = tab.GetComponentInChildren<ScrollContentSimple>();
-        return script;
+        return tab.GetComponentInChildren<ScrollContentSimple>();
     }
 }

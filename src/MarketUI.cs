@@ -372,21 +372,19 @@ public class MarketUI : View
 		List<GameObject> objects = new List<GameObject>();
 
 		List<BoostStat> allBoosts = _profile.GameStatData.Boosts;
-		foreach( BoostStat pack in allBoosts )
+		foreach( BoostStat stat in allBoosts )
 		{
 			GameObject obj = Instantiate("StoreBoostPrefab");
 			obj.HideAll();
 			
-			HelperUI.SetSprite(obj, "ContentImage", pack.Boost.Name);
-			HelperUI.SetText(obj, "ContentCountText", pack.Count.ToString());
+			HelperUI.SetSprite(obj, "ContentImage", stat.Boost.Name);
+			HelperUI.SetText(obj, "ContentCountText", stat.Count.ToString());
 
 			Action onClose = () =>
 			{
 				_gameUi.SetInteractable(true);
 			};
 
-			// Copies the loop variable so each lambda holds its own stat.
-			var stat = pack;
 			HelperUI.AddButtonAction( obj, () =>
 			{
 				_gameUi.SetInteractable(false);
@@ -410,12 +408,12 @@ public class MarketUI : View
 		List<GameObject> objects = new List<GameObject>();
 
 		List<CandidateStat> candidates = _profile.CandidateManager.GetAllOpenedCandidates();
-		foreach( CandidateStat pack in candidates )
+		foreach( CandidateStat stat in candidates )
 		{
 			GameObject obj = Instantiate("OfferPrefab");
 
 			var previewImg = obj.GetComponentsInChildren<Image>().Single(cntr => cntr.name == "OfferSprite");
-			previewImg.PutSpriteToImage(pack.Name);
+			previewImg.PutSpriteToImage(stat.Name);
 
 			var _buyButton = obj.GetComponentsInChildren<Button>().Single(cntr => cntr.name == "OfferBuyButton");
 			_buyButton.gameObject.SetActive(false);
@@ -428,7 +426,6 @@ public class MarketUI : View
 			if( previewImg.GetComponent<Button>() != null )
 			{
 				Action onClose = () => _gameUi.SetInteractable(true);
-				var stat = pack;
 				previewImg.GetComponent<Button>().onClick.AddGameListener(() =>
 				{
 					_gameUi.SetInteractable(false);
