@@ -25,7 +25,7 @@ public class AllCandidatesScroll : MonoBehaviour
     private ResourceManager _resource;
     private float RectControlMaxDistance;
 
-    private Game _gameui;
+    private Game _game;
     private Profile _profile;
 
     private void Awake()
@@ -36,8 +36,8 @@ public class AllCandidatesScroll : MonoBehaviour
     private void Start()
     {
         _resource = StaticSingleton<ResourceManager>.Instance;
-        _gameui = SingletonBehaviour<Game>.instance;
-        _profile = _gameui._profile;
+        _game = SingletonBehaviour<Game>.instance;
+        _profile = _game._profile;
     }   
 
     private void SetupCountryPrefab(GameObject obj, CountrySetting setting, bool isPrezident)
@@ -130,9 +130,7 @@ public class AllCandidatesScroll : MonoBehaviour
     /// </summary>
     private void SetupCandidatePrefab(GameObject obj, CandidateSetting setting, CandidateStat stat)
     {
-        // Captures a local copy for the click lambda.
-        var st = stat;
-        obj.GetComponent<Button>().onClick.AddGameListener(() => { onCandidateInfo(obj, st); });
+        obj.GetComponent<Button>().onClick.AddGameListener(() => { onCandidateInfo(obj, stat); });
         if (stat != null)
         {
             obj.SetGameObjectEnabled("ContentLockBackgroundImage", false);
@@ -188,7 +186,7 @@ public class AllCandidatesScroll : MonoBehaviour
         var Width = contentRect.rect.width - (column + 1) * offset;
         Width /= column;
 
-        Count = (int)settings.Count;
+        Count = settings.Count;
         var prefab = _resource.GetPrefab("AllCandidatePrefab");
         var stats = _profile.CandidateManager.GetAllOpenedCandidates();
         int index = 0;
@@ -294,7 +292,7 @@ public class AllCandidatesScroll : MonoBehaviour
         var cellSize = LevelCreator.getCellSize(geometry.Row, geometry.Column, objSize.x, 0f);
         var points = LevelCreator.CreateDynamicLevelPoints(geometry.Row, geometry.Column, geometry.Skip, objSize.x, 0f);
 
-        var cellsImages = GenerateObjects(points, obj.transform, "ScrollLevelItemPrefab", cellSize);
+        GenerateObjects(points, obj.transform, "ScrollLevelItemPrefab", cellSize);
     }
 
     private GameObject getLevel(LevelStat level, Vector2 size)

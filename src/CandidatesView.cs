@@ -126,7 +126,7 @@ public class CandidatesView : MonoBehaviour
         var cellSize = LevelCreator.getCellSize(geometry.Row, geometry.Column, size.x, 0f);
         var points = LevelCreator.CreateDynamicLevelPoints(geometry.Row, geometry.Column, geometry.Skip, size.x, 0f);
 
-        var cellsImages = GenerateObjects(points, obj.transform, "ScrollLevelItemPrefab", cellSize);
+        GenerateObjects(points, obj.transform, "ScrollLevelItemPrefab", cellSize);
     }
 	
     /// <summary>
@@ -202,7 +202,6 @@ public class CandidatesView : MonoBehaviour
             foreach (var level in country.LevelSettings)
             {
                 var obj = getLevel(index, level, size, false, true);
-                var levelSetting = level;
 
                 AddButtonComponent(obj);
 
@@ -232,14 +231,14 @@ public class CandidatesView : MonoBehaviour
                 var isLocked = i > 0 ? !levels[i - 1].IsCompleted : false;
 
                 var obj = getLevel(index, levels[i].Level, size, levels[i].IsCompleted, isLocked);
-                var presidentLevelSetting = levels[i];
+                var levelStat = levels[i];
 
 				AddButtonComponent(obj);
 
 				obj.GetComponent<Button>().onClick.AddGameListener(() =>
 				{
 					// A locked level passes a null candidate to the press handler.
-					_gameui.LevelsItemPressed(country, isLocked ? null : candidate, presidentLevelSetting, obj);
+					_gameui.LevelsItemPressed(country, isLocked ? null : candidate, levelStat, obj);
 				});
 
                 obj.transform.SetParent(transform, false);

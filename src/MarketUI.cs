@@ -48,9 +48,9 @@ public class MarketUI : View
 	/// </summary>
 	public void RefreshContent()
 	{
-		_shopScript.GetSnapScrollScript(0).SetupScroll(getVoicesOffers());
-		_shopScript.GetSnapScrollScript(1).SetupScroll(getBoostsOffers());
-		_shopScript.GetSnapScrollScript(2).SetupScroll(getCandidatesOffers());
+		_shopScript.GetScrollContent(0).SetupScroll(getVoicesOffers());
+		_shopScript.GetScrollContent(1).SetupScroll(getBoostsOffers());
+		_shopScript.GetScrollContent(2).SetupScroll(getCandidatesOffers());
 	}
 
 	/// <summary>
@@ -66,7 +66,7 @@ public class MarketUI : View
 		{
 			// The rebuild drops candidates the player now owns, because getCandidatesOffers skips
 			// packs whose name matches an opened candidate.
-			_shopScript.GetSnapScrollScript(2).SetupScroll(getCandidatesOffers());
+			_shopScript.GetScrollContent(2).SetupScroll(getCandidatesOffers());
 		}
 	}
 
@@ -123,13 +123,13 @@ public class MarketUI : View
 	void UpdateOfferObject(GameObject obj, ItemPack pack)
 	{
 		// Each Single call throws unless exactly one child carries that name.
-		string cntName = HelperUI.UnCountableName(pack.Name);
+		string spriteName = HelperUI.UnCountableName(pack.Name);
 
 		var _offerSprite = obj.GetComponentsInChildren<Image>().Single(cntr => cntr.name == "OfferSprite");
 		var _offerCount = obj.GetComponentsInChildren<TextMeshProUGUI>().Single(cntr => cntr.name == "OfferCount");
 		var _offerCost = obj.GetComponentsInChildren<TextMeshProUGUI>().Single(cntr => cntr.name == "OfferCost");
 
-		_offerSprite.PutSpriteToImage(cntName);		
+		_offerSprite.PutSpriteToImage(spriteName);		
 		_offerSprite.enabled = true;
 		_offerCost.enabled = false;
 
@@ -331,7 +331,7 @@ public class MarketUI : View
 		foreach( var item in _profile.PersistentData.ItemPacks )
 		{
 			if(item.IsCandidateItemPack &&
-			   allCandidates.SingleOrDefault(iter => iter.Name == item.Name) == null &&
+			   allCandidates.SingleOrDefault(cand => cand.Name == item.Name) == null &&
 			   !item.Hidden )
 
 			{
@@ -372,21 +372,19 @@ public class MarketUI : View
 		List<GameObject> objects = new List<GameObject>();
 
 		List<BoostStat> allBoosts = _profile.GameStatData.Boosts;
-		foreach( BoostStat pack in allBoosts )
+		foreach( BoostStat stat in allBoosts )
 		{
 			GameObject obj = Instantiate("StoreBoostPrefab");
 			obj.HideAll();
 			
-			HelperUI.SetSprite(obj, "ContentImage", pack.Boost.Name);
-			HelperUI.SetText(obj, "ContentCountText", pack.Count.ToString());
+			HelperUI.SetSprite(obj, "ContentImage", stat.Boost.Name);
+			HelperUI.SetText(obj, "ContentCountText", stat.Count.ToString());
 
 			Action onClose = () =>
 			{
 				_gameUi.SetInteractable(true);
 			};
 
-			// Copies the loop variable so each lambda holds its own stat.
-			var stat = pack;
 			HelperUI.AddButtonAction( obj, () =>
 			{
 				_gameUi.SetInteractable(false);
@@ -410,12 +408,12 @@ public class MarketUI : View
 		List<GameObject> objects = new List<GameObject>();
 
 		List<CandidateStat> candidates = _profile.CandidateManager.GetAllOpenedCandidates();
-		foreach( CandidateStat pack in candidates )
+		foreach( CandidateStat stat in candidates )
 		{
 			GameObject obj = Instantiate("OfferPrefab");
 
 			var previewImg = obj.GetComponentsInChildren<Image>().Single(cntr => cntr.name == "OfferSprite");
-			previewImg.PutSpriteToImage(pack.Name);
+			previewImg.PutSpriteToImage(stat.Name);
 
 			var _buyButton = obj.GetComponentsInChildren<Button>().Single(cntr => cntr.name == "OfferBuyButton");
 			_buyButton.gameObject.SetActive(false);
@@ -428,7 +426,6 @@ public class MarketUI : View
 			if( previewImg.GetComponent<Button>() != null )
 			{
 				Action onClose = () => _gameUi.SetInteractable(true);
-				var stat = pack;
 				previewImg.GetComponent<Button>().onClick.AddGameListener(() =>
 				{
 					_gameUi.SetInteractable(false);
