@@ -219,7 +219,7 @@ public class Session : ISession, ISessionController, ICikInfo, IDisposable
   {
     foreach (var voter in _sessionData.Voters)
     {
-      foreach (var corruptioner in _corruptioners.Where(corrpt => corrpt.VoterFix != null))
+      foreach (var corruptioner in _corruptioners.Where(item => item.VoterFix != null))
       {
         corruptioner.VoterFix(voter);
       }
@@ -489,23 +489,23 @@ public class Session : ISession, ISessionController, ICikInfo, IDisposable
 
     _deferredActions.Add(() =>
     {
-      _corruptioners.ForEach(crpt => crpt.ApplyCorruptionScheme());
+      _corruptioners.ForEach(item => item.ApplyCorruptionScheme());
     });
 
     // A lifetime given in waves is turned into time, so the effect ends at a wave boundary.
     var time = Wave.GetTimeToNextWaves(waveCount);
-    var cTimer = _sessionTimerService.CreateTimer(time);
+    var timer = _sessionTimerService.CreateTimer(time);
     // On expiry the corruptioner stops updating; schemes it already applied are not undone here.
-    cTimer.Expired += time_ => _corruptioners.Remove(corruptioner);
-    cTimer.Running = true;
-    corruptioner.Timer = cTimer;
+    timer.Expired += _ => _corruptioners.Remove(corruptioner);
+    timer.Running = true;
+    corruptioner.Timer = timer;
 
     if (CorruptionerApplied != null)
     {
-      CorruptionerApplied(name, cTimer);
+      CorruptionerApplied(name, timer);
     }
 
-    return cTimer;
+    return timer;
   }
 
   bool IsWinningCondition()
