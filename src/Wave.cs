@@ -103,7 +103,7 @@ public class Wave : IWave
 	{
 		// Counts only queued waves, not the current one; candidates are matched by Name, not by
 		// reference.
-		return _waves.SelectMany(wv => wv.Voters).Count(voter => voter.Candidate.Name == _cikInfo.OurCandidate.Name);
+		return _waves.SelectMany(wave => wave.Voters).Count(voter => voter.Candidate.Name == _cikInfo.OurCandidate.Name);
 	}
 
 	private void StartWave()
@@ -134,7 +134,7 @@ public class Wave : IWave
 		}
 
 		_waveTimer = _timerService.CreateTimer(_currentWave.LifeTime);
-		_waveTimer.Tick += (arg1, arg2) =>
+		_waveTimer.Tick += (time, lifeTime) =>
 			{
 				if (WaveTicked != null)
 				{

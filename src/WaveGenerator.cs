@@ -174,13 +174,13 @@ public class WaveGenerator : IWaveGeneratorController
 
 		var aliens = GetAlienCandidates();
 		// Lazy query; each wave is checked as it is reached in the loop.
-		var validWaves = Waves.Where(wv => (!wv.IsFull && !wv.IsFullOfVoters));
+		var validWaves = Waves.Where(wave => (!wave.IsFull && !wave.IsFullOfVoters));
 		foreach (var wave in validWaves)
 		{
 			while (!wave.IsFull && !wave.IsFullOfVoters)
 			{
-				var randomCandidate = UnityEngine.Random.Range(0, aliens.Count);
-				wave.AddVoter(_contentFactory.CreateVoterController(aliens[randomCandidate], wave.LifeTime));
+				var randomIndex = UnityEngine.Random.Range(0, aliens.Count);
+				wave.AddVoter(_contentFactory.CreateVoterController(aliens[randomIndex], wave.LifeTime));
 			}
 		}
 
@@ -199,13 +199,13 @@ public class WaveGenerator : IWaveGeneratorController
 		for (var i = _mysteryBoxStartWave; i < Waves.Count; )
 		{
 			var upperBound = Math.Min(i + _wavesPerMysteryBox, Waves.Count);
-			var slice = Waves.GetRange(i, upperBound - i).Where(wv => !wv.IsFull).ToList();
+			var slice = Waves.GetRange(i, upperBound - i).Where(wave => !wave.IsFull).ToList();
 			GenerateMisteryBoxesInSlice(slice);
 			i = upperBound;
 		}
 
 		// The total includes boxes placed by listeners.
-		_mysteryBoxGenerator = new MysteryBoxGenerator(_countryName, _data, Waves.Sum(wv => wv.MisteryBoxes.Count));
+		_mysteryBoxGenerator = new MysteryBoxGenerator(_countryName, _data, Waves.Sum(wave => wave.MisteryBoxes.Count));
 	}
 
 	private void GenerateMisteryBoxesInSlice(List<WaveInfo> waves)
@@ -230,7 +230,7 @@ public class WaveGenerator : IWaveGeneratorController
 		var length = max - min;
 		// Filters to waves that are neither full nor voter-full, so the retry loop below always
 		// returns on its first pass.
-		var validWaves = Waves.GetRange(min, length).Where(wv => (!wv.IsFull && !wv.IsFullOfVoters)).ToList();
+		var validWaves = Waves.GetRange(min, length).Where(wave => (!wave.IsFull && !wave.IsFullOfVoters)).ToList();
 		if (!validWaves.Any())
 		{
 			return null;
