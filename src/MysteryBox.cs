@@ -85,7 +85,7 @@ public class MysteryBoxGenerator
 
         using (new ScopedPerfLogger("generation"))
         {
-            HuyakBoxes(mysteryBoxCount);
+            PlaceVoiceBoxes(mysteryBoxCount);
         }
     }
 
@@ -115,7 +115,7 @@ public class MysteryBoxGenerator
         return CreateMysteryBox(GenerateMysteryBoxDefinition(false));
     }
 
-    private void HuyakBoxes(int mysteryBoxCount)
+    private void PlaceVoiceBoxes(int mysteryBoxCount)
     {
         // Stops when the count is reached, no voice box fits the remaining budget, or the next box
         // would exceed the cap.
@@ -124,15 +124,15 @@ public class MysteryBoxGenerator
             var def = GenerateMysteryBoxDefinition(true);
             if (def == null || def.Value + _earnedVoices > _maxVoices)
                 break;
-            int point;
+            int slot;
             do
             {
                 // The first box lands in slot 0 or 1; later ones anywhere below mysteryBoxCount,
                 // retrying until a free slot is found.
-                point = StaticSingleton<Randomizer>.Instance.PseudoRandomRange(0, _definitions.Count == 0 ? 2 : mysteryBoxCount);
-            } while (_definitions.ContainsKey(point));
+                slot = StaticSingleton<Randomizer>.Instance.PseudoRandomRange(0, _definitions.Count == 0 ? 2 : mysteryBoxCount);
+            } while (_definitions.ContainsKey(slot));
 
-            _definitions[point] = def;
+            _definitions[slot] = def;
             _earnedVoices += def.Value;
         }
     }
