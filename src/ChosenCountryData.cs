@@ -20,5 +20,5 @@ public class ChosenCountryData
     /// Null when no country matches LastChosenCountryName, including the initial empty name. Throws
     /// if the name appears twice.
     /// </summary>
-    public CountryData LastChosenCountry => Countries.SingleOrDefault(candidate => candidate.CountryName == LastChosenCountryName);
+    public CountryData LastChosenCountry => Countries.SingleOrDefault(country => country.CountryName == LastChosenCountryName);
 }

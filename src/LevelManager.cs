@@ -59,7 +59,7 @@ public class LevelManager : ILevelManager
             var chosenCountry = _profile.GameStatData.ChosenCountry;
             saver.Set(ref chosenCountry.LastChosenCountryName, countryName);
 
-            saver.AddIf(ref chosenCountry.Countries, chsn => chsn.CountryName == countryName, new CountryData { CountryName = countryName });
+            saver.AddIf(ref chosenCountry.Countries, country => country.CountryName == countryName, new CountryData { CountryName = countryName });
             
             // These write through LastChosenCountry, so they assume it points to the record just
             // added or found for countryName.
@@ -85,8 +85,8 @@ public class LevelManager : ILevelManager
     private ChosenLevel GetLevel(string countryName, string candidateName, int levelId)
     {
         // Throws unless exactly one candidate and exactly one country entry match.
-        var candidate = _profile.GameStatData.Candidates.Single(cnd => cnd.Name == candidateName);
-        var countryStat = candidate.CountryStats.Single(cntr => cntr.Name == countryName);
+        var candidate = _profile.GameStatData.Candidates.Single(item => item.Name == candidateName);
+        var countryStat = candidate.CountryStats.Single(country => country.Name == countryName);
         var levelSetting = countryStat.GetLevelStatById(levelId);
         return new ChosenLevel
         {

@@ -20,7 +20,7 @@ public class OurCandidatesVoterAutocollector : AbstractCorruptioner
     {
         // Copied to a list first, so shooting voters cannot change the sequence being enumerated.
         List<IVoterController> ourVoters = Data.Voters
-            .Where(vtr => vtr.Candidate == CikInfo.OurCandidate).ToList();
+            .Where(voter => voter.Candidate == CikInfo.OurCandidate).ToList();
 
         ourVoters.ForEach(voter =>
         {

@@ -47,7 +47,7 @@ public class WeightCollection<T>
 		// adds an empty range that is never picked.
 		var number = Randomizer(0, globalMax);
 		// Single throws if no range matches.
-		var element = _ranges.Single(rng => rng.InRange(number));
-		return element.Element;
+		var chosen = _ranges.Single(range => range.InRange(number));
+		return chosen.Element;
 	}
 }
