@@ -47,15 +47,15 @@ public class ItemsGrid<T> where T : class {
     /// is called on them.
     /// </summary>
     public void Generate(int durationLimitMs, int initialDurationMs, int regressionMs) {
-        var random = StaticSingleton<Randomizer>.Instance.PseudoRandomRange(0.3f, 0.6f);
-        var random2 = StaticSingleton<Randomizer>.Instance.PseudoRandomRange(0.6f, 1.2f);
+        var path1Share = StaticSingleton<Randomizer>.Instance.PseudoRandomRange(0.3f, 0.6f);
+        var path2Share = StaticSingleton<Randomizer>.Instance.PseudoRandomRange(0.6f, 1.2f);
         StartPoint = GetRandomPoint();
-        Path1 = GenerateEmptyPath(durationLimitMs * random, initialDurationMs, regressionMs);
-        var point = new[] { StartPoint, Path1.Last().Point };
+        Path1 = GenerateEmptyPath(durationLimitMs * path1Share, initialDurationMs, regressionMs);
+        var takenPoints = new[] { StartPoint, Path1.Last().Point };
         do {
             StartPoint = GetRandomPoint();
-        } while (point.Contains(StartPoint));
-        Path2 = GenerateEmptyPath(durationLimitMs * random2, initialDurationMs, regressionMs);
+        } while (takenPoints.Contains(StartPoint));
+        Path2 = GenerateEmptyPath(durationLimitMs * path2Share, initialDurationMs, regressionMs);
 
         // Targets go on the path ends before filling, so the filler skips those cells.
         SetContent(TargetElement1, Path1.Last().Point);
