@@ -35,9 +35,9 @@ public class LastChanceReward : ILastChanceReward, IDisposable {
 
     public void ApplyItem(LastChanceItem item) {
         var value = _profile.LastChance.GetValue(item);
-        var scoreToWin = _chosenLevel.Level.Level.WinVotersCount;
+        var winVotersCount = _chosenLevel.Level.Level.WinVotersCount;
         // The value int.MaxValue sets the score to exactly the win count instead of adding to it.
-        Score = value == int.MaxValue ? scoreToWin : Score + value;
+        Score = value == int.MaxValue ? winVotersCount : Score + value;
         if (Won) { OnWin?.Invoke(); }
     }
 
