@@ -11,7 +11,6 @@ public class ContentFactory : IContentFactory {
 
     public IMysteryBox CreateMisteryBox(string country) {
         // PersistentData is resolved on every call and comes back null if it was never bound.
-        var mysteryBox = MysteryBox.Create(country, _ioContainer.GetInstance<PersistentData>());
-        return mysteryBox;
+        return MysteryBox.Create(country, _ioContainer.GetInstance<PersistentData>());
     }
 }

@@ -25,7 +25,6 @@ public class CorruptionerFactory
     /// </summary>
     public static AbstractCorruptioner Create(string name)
     {
-        var type = Types[name];
-        return (AbstractCorruptioner) Activator.CreateInstance(type);
+        return (AbstractCorruptioner) Activator.CreateInstance(Types[name]);
     }
 }

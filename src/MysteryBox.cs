@@ -21,8 +21,7 @@ public class MysteryBox : IMysteryBox
 
     public static MysteryBox Create(string country, PersistentData persistentData)
     {
-        var boxDef = GenerateContentType(country, persistentData);
-        return new MysteryBox(boxDef);
+        return new MysteryBox(GenerateContentType(country, persistentData));
     }
 
     public void Apply()

@@ -266,9 +266,7 @@ public class SessionManager : ISessionManager
             return;
         }
 
-        var nativeCandidates = nextCountry.NativeCandidates;
-
-        foreach (var nativeCandidateName in nativeCandidates)
+        foreach (var nativeCandidateName in nextCountry.NativeCandidates)
         {
             var candidateData = _profile.PersistentData.Candidates.Find(cand => cand.IsOpenedByDefault && cand.Name == nativeCandidateName);
             if (candidateData != null)

@@ -28,8 +28,7 @@ public class TimerService : ITimerService {
 
     public void DestroyTimer(ITimer timer) {
         ProcessAction(() => {
-            var unityTimer = timer as UnityTimer;
-            _timers.Remove(unityTimer);
+            _timers.Remove(timer as UnityTimer);
         });
     }
 
