@@ -22,7 +22,7 @@ public class ComboController : IComboController
 
         // Example: VoterLifeTime 3, MinVoterLifeTime 1 and VoterLifeTimeDelta 0.5 give 4 clicks.
         // With a maximum multiplier of 2, each click adds 0.25.
-        _maxClicks = (int)(deltaLifeTime / level.VoterLifeTimeDelta);
+        _maxClicks = deltaLifeTime / level.VoterLifeTimeDelta;
 
         _comboMultiplierLevel = (_maxComboMultiplier - 1) / (deltaLifeTime / level.VoterLifeTimeDelta);
     }
