@@ -21,8 +21,8 @@ public class AccountManager : IAccountManager
     {
         using (ProfileSaver saver = _profile.GetSaver())
         {
-            SafeNumber GV = _profile.GameStatData.Voices;
-            GV.Value = Math.Max(0, GV.Value + voices);
+            SafeNumber balance = _profile.GameStatData.Voices;
+            balance.Value = Math.Max(0, balance.Value + voices);
             saver.SaveNeeded();
         }
 

@@ -82,7 +82,7 @@ public class BoostManager : IBoostManager
         ChangeBoostChoosingOption(name, true, (boost) => {
             // Runs after IsChosen is set, so this boost is left out of the max: its order may be a
             // stale one from an earlier choice. Orders 1 and 2 chosen give the new boost order 3.
-            var max = ChosenBoost.Where(bst => bst != boost).Select(bst => bst.Order).DefaultIfEmpty(0).Max();
+            var max = ChosenBoost.Where(chosen => chosen != boost).Select(chosen => chosen.Order).DefaultIfEmpty(0).Max();
             boost.Order = max + 1;
             if (BoostChosen != null)
                 BoostChosen(boost);

@@ -47,7 +47,7 @@ public class CandidateManager : ICandidateManager
         var ignoredList = new []{"Plutin", "Dump", "Kim"};
 
 
-        int countryIndex = _profile.PersistentData.Countries.FindIndex(cntr => cntr.Name == countryName);
+        int countryIndex = _profile.PersistentData.Countries.FindIndex(country => country.Name == countryName);
         // Takes every country up to and including this one in the configured order; an unknown
         // name gives index -1 and an empty range.
         var prevCountries = _profile.PersistentData.Countries.GetRange(0, countryIndex + 1);
@@ -57,7 +57,7 @@ public class CandidateManager : ICandidateManager
         Func<CandidateSetting, bool>[] filters = new Func<CandidateSetting, bool>[]
         {
             (cand) => nativeCandidates.Contains(cand.Name),
-            (cand) => prevCountries.Any(cntr => cntr.NativeCandidates.Contains(cand.Name)),
+            (cand) => prevCountries.Any(country => country.NativeCandidates.Contains(cand.Name)),
             (cand) => cand.IsPremium && !ignoredList.Contains(cand.Name),
             (cand) => cand.IsPremium && ignoredList.Contains(cand.Name)
         };
@@ -148,10 +148,10 @@ public class CandidateManager : ICandidateManager
             }
         }
 
-        var country = candidate.CountryStats.SingleOrDefault(cntr => cntr.Name == countryName);
+        var country = candidate.CountryStats.SingleOrDefault(stat => stat.Name == countryName);
         if (country == null)
         {
-            var countrySetting = _profile.PersistentData.Countries.Find(cntr => cntr.Name == countryName);
+            var countrySetting = _profile.PersistentData.Countries.Find(setting => setting.Name == countryName);
             country = new CountryStat()
             {
                 DataContext = _context,
@@ -259,7 +259,7 @@ public class CandidateManager : ICandidateManager
     public bool CanCandidatePlayInCountry(string candidateName, string countryName)
     {
         var candidate = GetCandidate(candidateName);
-        if (candidate != null && candidate.CountryStats.All(huita => huita.Name != countryName)
+        if (candidate != null && candidate.CountryStats.All(country => country.Name != countryName)
               && IsPremiumCandidate(candidateName))
         {
             // A premium candidate already opened gets this country added on first check, so it
@@ -371,7 +371,7 @@ public class CandidateManager : ICandidateManager
 
     int NativeCandidateIdx(string candidateName, string countryName)
     {
-        var country = _profile.PersistentData.Countries.Single(cntr => cntr.Name == countryName);
+        var country = _profile.PersistentData.Countries.Single(setting => setting.Name == countryName);
         return country.NativeCandidates.ToList().FindIndex(s => s == candidateName);
     }
 }

@@ -126,7 +126,7 @@ public class DataStorage
 
         if (persistentData.UnlockAll)
         {
-            res.Candidates.ForEach(cand => cand.CountryStats.ForEach(cntr => cntr.LevelStats.ForEach(level => level.IsCompleted = true)));
+            res.Candidates.ForEach(cand => cand.CountryStats.ForEach(country => country.LevelStats.ForEach(level => level.IsCompleted = true)));
         }
 
         return res;
