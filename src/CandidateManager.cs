@@ -31,7 +31,7 @@ public class CandidateManager : ICandidateManager
     {
         var candidate = GetCandidate(candidateName);
         var countryStat = candidate.CountryStats.Single(country => country.Name == countryName);
-        return countryStat.LevelStats.FirstOrDefault(country => !country.IsCompleted);
+        return countryStat.LevelStats.FirstOrDefault(level => !level.IsCompleted);
     }
 
     public List<CandidateStat> GetAllOpenedCandidates()
@@ -189,8 +189,8 @@ public class CandidateManager : ICandidateManager
 
         var candidates = GetAllOpenedCandidates();
 
-        var opennedNativeCandidates = new List<CandidateStat>();
-        var opennedNotNativeCandidates = new List<CandidateStat>();
+        var openedOtherCandidatesInCountry = new List<CandidateStat>();
+        var openedOtherCandidates = new List<CandidateStat>();
         // Candidates not native to this country are listed only after they have completed some
         // country, split by whether they already hold this country.
         foreach (var candidate in candidates.Where(cand => !nativeCandidates.Contains(cand.Name)))
@@ -200,23 +200,23 @@ public class CandidateManager : ICandidateManager
 
             if (candidate.CountryStats.Any(country => country.Name == name))
             {
-                opennedNativeCandidates.Add(candidate);
+                openedOtherCandidatesInCountry.Add(candidate);
             }
             else
             {
-                opennedNotNativeCandidates.Add(candidate);
+                openedOtherCandidates.Add(candidate);
             }
         }
 
-        var internalNativeCandidates = new List<CandidateStat>();
-        var internalNotNativeCandidates = new List<CandidateStat>();
+        var openedNativeCandidates = new List<CandidateStat>();
+        var notOpenedNativeCandidates = new List<CandidateStat>();
         foreach (var nativeCandidate in nativeCandidates)
         {
-            var nativeInternalCandidate = candidates.SingleOrDefault(cand => cand.Name == nativeCandidate);
-            if (nativeInternalCandidate != null)
-                internalNativeCandidates.Add(nativeInternalCandidate);
+            var openedNativeCandidate = candidates.SingleOrDefault(cand => cand.Name == nativeCandidate);
+            if (openedNativeCandidate != null)
+                openedNativeCandidates.Add(openedNativeCandidate);
             else
-                internalNotNativeCandidates.Add(new CandidateStat(){Name = nativeCandidate, DataContext = _context});
+                notOpenedNativeCandidates.Add(new CandidateStat(){Name = nativeCandidate, DataContext = _context});
         }
 
 
@@ -237,10 +237,10 @@ public class CandidateManager : ICandidateManager
         // also native here.
         var mergedCandidates = new List<CandidateStat>();
         mergedCandidates.AddRange(openedPremiumCandidates);
-        mergedCandidates.AddRange(internalNativeCandidates);
-        mergedCandidates.AddRange(opennedNativeCandidates);
-        mergedCandidates.AddRange(opennedNotNativeCandidates);
-        mergedCandidates.AddRange(internalNotNativeCandidates);
+        mergedCandidates.AddRange(openedNativeCandidates);
+        mergedCandidates.AddRange(openedOtherCandidatesInCountry);
+        mergedCandidates.AddRange(openedOtherCandidates);
+        mergedCandidates.AddRange(notOpenedNativeCandidates);
         mergedCandidates.AddRange(notOpenedPremiumCandidates);
 
         return mergedCandidates.Distinct().ToList();

@@ -399,11 +399,11 @@ public class GameDefaults
     public Dictionary<string, List<ItemPack>> RewardItemPacks =
         new Dictionary<string, List<ItemPack>>
         {
-            {"Mexico", CreateRewardItemPacksForRussia()},
-            {"Afghanistan", CreateRewardItemPacksForRussia()},
-            {"Spain", CreateRewardItemPacksForRussia()},
-            {"England", CreateRewardItemPacksForRussia()},
-            {"Russia", CreateRewardItemPacksForRussia()},
+            {"Mexico", CreateRewardItemPacks()},
+            {"Afghanistan", CreateRewardItemPacks()},
+            {"Spain", CreateRewardItemPacks()},
+            {"England", CreateRewardItemPacks()},
+            {"Russia", CreateRewardItemPacks()},
         };
 
     /// <summary>
@@ -469,7 +469,7 @@ public class GameDefaults
     /// A new list is returned on each call, so callers may change it without affecting the other
     /// countries.
     /// </summary>
-    private static List<ItemPack> CreateRewardItemPacksForRussia()
+    private static List<ItemPack> CreateRewardItemPacks()
     {
         // Only two of the three boosts appear here; the third boost is not in this reward list.
         return new List<ItemPack>
