@@ -207,7 +207,6 @@ public class DataStorage
     private T FromCryptedJson<T>(string json)
     {
         var decrypted = Aes.Decrypt(json, Password);
-        var fromJson = JsonUtility.FromJson<T>(decrypted);
-        return fromJson;
+        return JsonUtility.FromJson<T>(decrypted);
     }
 }

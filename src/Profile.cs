@@ -107,8 +107,7 @@ public class Profile
         IocContainer.Bind(() => AccountManager);
         IocContainer.Bind<IContentFactory>(() =>
         {
-            var factory = new ContentFactory(IocContainer);
-            return factory;
+            return new ContentFactory(IocContainer);
         });
     }
 
