@@ -31,7 +31,7 @@ public class CandidateManager : ICandidateManager
     {
         var candidate = GetCandidate(candidateName);
         var countryStat = candidate.CountryStats.Single(country => country.Name == countryName);
-        return countryStat.LevelStats.FirstOrDefault(country => !country.IsCompleted);
+        return countryStat.LevelStats.FirstOrDefault(level => !level.IsCompleted);
     }
 
     public List<CandidateStat> GetAllOpenedCandidates()
@@ -47,7 +47,7 @@ public class CandidateManager : ICandidateManager
         var ignoredList = new []{"Plutin", "Dump", "Kim"};
 
 
-        int countryIndex = _profile.PersistentData.Countries.FindIndex(cntr => cntr.Name == countryName);
+        int countryIndex = _profile.PersistentData.Countries.FindIndex(country => country.Name == countryName);
         // Takes every country up to and including this one in the configured order; an unknown
         // name gives index -1 and an empty range.
         var prevCountries = _profile.PersistentData.Countries.GetRange(0, countryIndex + 1);
@@ -57,7 +57,7 @@ public class CandidateManager : ICandidateManager
         Func<CandidateSetting, bool>[] filters = new Func<CandidateSetting, bool>[]
         {
             (cand) => nativeCandidates.Contains(cand.Name),
-            (cand) => prevCountries.Any(cntr => cntr.NativeCandidates.Contains(cand.Name)),
+            (cand) => prevCountries.Any(country => country.NativeCandidates.Contains(cand.Name)),
             (cand) => cand.IsPremium && !ignoredList.Contains(cand.Name),
             (cand) => cand.IsPremium && ignoredList.Contains(cand.Name)
         };
@@ -148,10 +148,10 @@ public class CandidateManager : ICandidateManager
             }
         }
 
-        var country = candidate.CountryStats.SingleOrDefault(cntr => cntr.Name == countryName);
+        var country = candidate.CountryStats.SingleOrDefault(stat => stat.Name == countryName);
         if (country == null)
         {
-            var countrySetting = _profile.PersistentData.Countries.Find(cntr => cntr.Name == countryName);
+            var countrySetting = _profile.PersistentData.Countries.Find(setting => setting.Name == countryName);
             country = new CountryStat()
             {
                 DataContext = _context,
@@ -189,8 +189,8 @@ public class CandidateManager : ICandidateManager
 
         var candidates = GetAllOpenedCandidates();
 
-        var opennedNativeCandidates = new List<CandidateStat>();
-        var opennedNotNativeCandidates = new List<CandidateStat>();
+        var openedOtherCandidatesInCountry = new List<CandidateStat>();
+        var openedOtherCandidates = new List<CandidateStat>();
         // Candidates not native to this country are listed only after they have completed some
         // country, split by whether they already hold this country.
         foreach (var candidate in candidates.Where(cand => !nativeCandidates.Contains(cand.Name)))
@@ -200,23 +200,23 @@ public class CandidateManager : ICandidateManager
 
             if (candidate.CountryStats.Any(country => country.Name == name))
             {
-                opennedNativeCandidates.Add(candidate);
+                openedOtherCandidatesInCountry.Add(candidate);
             }
             else
             {
-                opennedNotNativeCandidates.Add(candidate);
+                openedOtherCandidates.Add(candidate);
             }
         }
 
-        var internalNativeCandidates = new List<CandidateStat>();
-        var internalNotNativeCandidates = new List<CandidateStat>();
+        var openedNativeCandidates = new List<CandidateStat>();
+        var notOpenedNativeCandidates = new List<CandidateStat>();
         foreach (var nativeCandidate in nativeCandidates)
         {
-            var nativeInternalCandidate = candidates.SingleOrDefault(cand => cand.Name == nativeCandidate);
-            if (nativeInternalCandidate != null)
-                internalNativeCandidates.Add(nativeInternalCandidate);
+            var openedNativeCandidate = candidates.SingleOrDefault(cand => cand.Name == nativeCandidate);
+            if (openedNativeCandidate != null)
+                openedNativeCandidates.Add(openedNativeCandidate);
             else
-                internalNotNativeCandidates.Add(new CandidateStat(){Name = nativeCandidate, DataContext = _context});
+                notOpenedNativeCandidates.Add(new CandidateStat(){Name = nativeCandidate, DataContext = _context});
         }
 
 
@@ -237,10 +237,10 @@ public class CandidateManager : ICandidateManager
         // also native here.
         var mergedCandidates = new List<CandidateStat>();
         mergedCandidates.AddRange(openedPremiumCandidates);
-        mergedCandidates.AddRange(internalNativeCandidates);
-        mergedCandidates.AddRange(opennedNativeCandidates);
-        mergedCandidates.AddRange(opennedNotNativeCandidates);
-        mergedCandidates.AddRange(internalNotNativeCandidates);
+        mergedCandidates.AddRange(openedNativeCandidates);
+        mergedCandidates.AddRange(openedOtherCandidatesInCountry);
+        mergedCandidates.AddRange(openedOtherCandidates);
+        mergedCandidates.AddRange(notOpenedNativeCandidates);
         mergedCandidates.AddRange(notOpenedPremiumCandidates);
 
         return mergedCandidates.Distinct().ToList();
@@ -259,7 +259,7 @@ public class CandidateManager : ICandidateManager
     public bool CanCandidatePlayInCountry(string candidateName, string countryName)
     {
         var candidate = GetCandidate(candidateName);
-        if (candidate != null && candidate.CountryStats.All(huita => huita.Name != countryName)
+        if (candidate != null && candidate.CountryStats.All(country => country.Name != countryName)
               && IsPremiumCandidate(candidateName))
         {
             // A premium candidate already opened gets this country added on first check, so it
@@ -371,7 +371,7 @@ public class CandidateManager : ICandidateManager
 
     int NativeCandidateIdx(string candidateName, string countryName)
     {
-        var country = _profile.PersistentData.Countries.Single(cntr => cntr.Name == countryName);
+        var country = _profile.PersistentData.Countries.Single(setting => setting.Name == countryName);
         return country.NativeCandidates.ToList().FindIndex(s => s == candidateName);
     }
 }

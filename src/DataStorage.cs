@@ -126,7 +126,7 @@ public class DataStorage
 
         if (persistentData.UnlockAll)
         {
-            res.Candidates.ForEach(cand => cand.CountryStats.ForEach(cntr => cntr.LevelStats.ForEach(level => level.IsCompleted = true)));
+            res.Candidates.ForEach(cand => cand.CountryStats.ForEach(country => country.LevelStats.ForEach(level => level.IsCompleted = true)));
         }
 
         return res;
@@ -207,7 +207,6 @@ public class DataStorage
     private T FromCryptedJson<T>(string json)
     {
         var decrypted = Aes.Decrypt(json, Password);
-        var fromJson = JsonUtility.FromJson<T>(decrypted);
-        return fromJson;
+        return JsonUtility.FromJson<T>(decrypted);
     }
 }
