@@ -54,7 +54,7 @@ public class Analytics : IAnalytics
 
         // A handler is added to each reward, so a reward ad after the level logs a completion
         // event.
-        reward.AdBonusSucceed += (rwrd) => RewardAdBonusSucceed(rwrd, session.ChosenLevel);
+        reward.AdBonusSucceed += (adReward) => RewardAdBonusSucceed(adReward, session.ChosenLevel);
     }
 
     public void IntermediateAdVideoCompleted(int levelId)

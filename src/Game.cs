@@ -439,11 +439,11 @@ public class Game : SingletonBehaviour<Game>
         
         GameCanvasClockFilledText.text = ((levelTime - currentLevelTime) / 1000f).ToString("F1");
 
-        float currentAngle = (float)currentLevelTime / levelTime;
-        GameCanvasTimerFilledImage.fillAmount = 1f - currentAngle;
+        float elapsedFraction = (float)currentLevelTime / levelTime;
+        GameCanvasTimerFilledImage.fillAmount = 1f - elapsedFraction;
 
         Vector3 imgAngle = GameCanvasTimerRotateArrowImage.transform.eulerAngles;
-        imgAngle.z = 360f - 360f * currentAngle;
+        imgAngle.z = 360f - 360f * elapsedFraction;
         GameCanvasTimerRotateArrowImage.transform.eulerAngles = imgAngle;
     }
 
@@ -539,7 +539,7 @@ public class Game : SingletonBehaviour<Game>
         GameFinished();
     }
 
-    private ITimer SetupCountDown(uint ms, Action huyaction)
+    private ITimer SetupCountDown(uint ms, Action onTick)
     {
         ITimer timer = _gameTimerService.CreateTimer(ms);
 
@@ -548,7 +548,7 @@ public class Game : SingletonBehaviour<Game>
         // released so later pause and resume calls no longer reach this timer.
         timer.Expired += time => 
         { 
-            huyaction();
+            onTick();
 
             if(_modalLifeTime != 0)
                 _profile.SoundManager.PlaySound(SoundType.Timer);

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 public class Main : MonoBehaviour
 {
-    private TextMeshProUGUI _fPSText;
+    private TextMeshProUGUI _fpsText;
     public float deltaTime;
 
     private void OnApplicationFocus(bool hasFocus)
@@ -34,7 +34,7 @@ public class Main : MonoBehaviour
     {
         ScreenHelper.Help();
         GameMainSingleton.instance.initialize();
-        _fPSText = GameObjectCache.Find("FPSText").GetComponent<TextMeshProUGUI>();
+        _fpsText = GameObjectCache.Find("FPSText").GetComponent<TextMeshProUGUI>();
     }
     
     void Update () {

@@ -60,7 +60,7 @@ public class MoPubBackend : IAdBackend
         {
             Debug.LogError("MoPubManager.onRewardedVideoFailedEvent: " + reason);
             
-            var type = GetAdIdFromMessage(reason);
+            var type = GetAdTypeFromMessage(reason);
             
             if (VideoFailed != null && type != null)
                 VideoFailed(type.Value);
@@ -77,13 +77,13 @@ public class MoPubBackend : IAdBackend
         MoPubManager.onRewardedVideoReceivedRewardEvent += reward =>
         {
             if (VideoCompleted != null)
-                VideoCompleted(GetAdIdFromMessage(reward.adUnitId).Value);
+                VideoCompleted(GetAdTypeFromMessage(reward.adUnitId).Value);
         };
         
         // Prepare the next video
         MoPubManager.onRewardedVideoClosedEvent += id => { MoPub.requestRewardedVideo(id); };
     }
-    private AdVideoType? GetAdIdFromMessage(string message)
+    private AdVideoType? GetAdTypeFromMessage(string message)
     {
         foreach (var type in _typeToString)
             if (message.Contains(type.Value))

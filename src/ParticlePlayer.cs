@@ -61,10 +61,10 @@ public class ParticlePlayer : StaticSingleton<ParticlePlayer>
 
 	private ParticleSystem InstantiateParticleSystem(ParticleType type)
 	{
-		// The prefab tag is the prefix plus the enum name.
-		string prefabTag = ParticlePrefix + type;
+		// The prefab name is the prefix plus the enum name.
+		string prefabName = ParticlePrefix + type;
 
-		var obj = ViewManager.Instantiate(prefabTag);
+		var obj = ViewManager.Instantiate(prefabName);
 		// The local position and scale are saved before reparenting and restored after, so the
 		// prefab's local values are kept under the canvas content.
 		var localPos = obj.transform.localPosition;
