@@ -340,7 +340,7 @@ public class Game : SingletonBehaviour<Game>
 
 			// Fill shows the fraction left: with lifeTime 5000 and time 1000 it is 0.8.
 			timer.Tick += ((time, lifeTime) => {
-				imgFilled.fillAmount = (float)(lifeTime - time) / (float)lifeTime;
+				imgFilled.fillAmount = (float)(lifeTime - time) / lifeTime;
 			});
 
 			// Stopped and Expired both detach the icon at once, so the status row closes up
