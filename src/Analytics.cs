@@ -59,14 +59,12 @@ public class Analytics : IAnalytics
 
     public void IntermediateAdVideoCompleted(int levelId)
     {
-        var data = AdEventData("intermediate", levelId);
-        AnalyticsEvent.AdComplete(false, AdNetwork, null, data);
+        AnalyticsEvent.AdComplete(false, AdNetwork, null, AdEventData("intermediate", levelId));
     }
 
     public void IntermediateAdVideoSkipped(int levelId)
     {
-        var data = AdEventData("intermediate", levelId);
-        AnalyticsEvent.AdSkip(false, AdNetwork, null, data);
+        AnalyticsEvent.AdSkip(false, AdNetwork, null, AdEventData("intermediate", levelId));
     }
 
     public void ShopAdVideoCompleted()
@@ -164,8 +162,7 @@ public class Analytics : IAnalytics
 
     private void RewardingAdVideoCompleted(string reason, int? level = null)
     {
-        var data = AdEventData(reason, level);
         // The true flag marks the ad as rewarded, unlike the intermediate ads above.
-        AnalyticsEvent.AdComplete(true, AdNetwork, null, data);
+        AnalyticsEvent.AdComplete(true, AdNetwork, null, AdEventData(reason, level));
     }
 }

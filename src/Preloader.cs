@@ -71,8 +71,7 @@ public class Preloader : MonoBehaviour
     private float CalculateLoadingProgress()
     {
         // No requests counts as complete, so an empty stage neither stalls nor shows zero.
-        var progress = _asyncRequests.Any() ? _asyncRequests.Sum(request => request.Value.progress) / _asyncRequests.Count : 1;
-        return progress;
+        return _asyncRequests.Any() ? _asyncRequests.Sum(request => request.Value.progress) / _asyncRequests.Count : 1;
     }
 
     private bool IsLoadingDone()

@@ -225,9 +225,7 @@ public class ResourceManager : StaticSingleton<ResourceManager>
         var paths = ResourceList.Where(res => res.StartsWith(path) && !HasElementInCollection(ignoreList, GetResourceName(res)));
         // Loads direct children only; with recursive set to true this filter yields nothing.
         paths = paths.Where(res => !recursive && !GetRelativePath(path, res).Contains("/"));
-        var requests = paths.Select(LoadResourceAsync<T>).ToList();
-
-        return requests;
+        return paths.Select(LoadResourceAsync<T>).ToList();
     }
 
     private string GetResourceName(string path)

@@ -364,8 +364,7 @@ public class SoundManager : ISoundManager
         // cleared here.
         if (!_musicSource.isPlaying) return;
 
-        var resVolume = Math.Max(0, _musicSource.volume - delta);
-        _musicSource.volume = resVolume;
+        _musicSource.volume = Math.Max(0, _musicSource.volume - delta);
 
         // Max clamps the volume at zero, so after ten deltas the exact comparison with zero holds
         // even with float rounding.

@@ -46,8 +46,7 @@ public class UnityAdsBackend : IAdBackend
 
     public bool IsAdAvailable(AdVideoType type)
     {
-        var pid = _typeToString[type];
-        var state = Advertisement.GetPlacementState(pid);
+        var state = Advertisement.GetPlacementState(_typeToString[type]);
         return state == PlacementState.Ready;
     }
 
