@@ -57,7 +57,7 @@ public class AllCandidatesScroll : MonoBehaviour
             candidateInfoCanvas.SetText("CandidateCitizenship", "AllCandidate.Citizenship.AllCountry");
         else
         {
-            var country = stat.Name.GetExodusCountry();
+            var country = stat.Name.GetNativeCountry();
             candidateInfoCanvas.SetText("CandidateCitizenship", country.AsCountryName());
         }           
     }
@@ -138,7 +138,7 @@ public class AllCandidatesScroll : MonoBehaviour
             obj.SetGameObjectEnabled("ContentLockBackgroundImage", false);
             if (!setting.IsPremium)
             {
-                var country = setting.Name.GetExodusCountry();
+                var country = setting.Name.GetNativeCountry();
                 obj.SetSprite("MaskCountryImage", country + "_Shtab");
                 obj.SetEnabled("CandidatePremImage", false);
             }
@@ -159,7 +159,7 @@ public class AllCandidatesScroll : MonoBehaviour
             {
                 obj.SetEnabled("CandidatePremFillingImage", false);
                 obj.SetGameObjectEnabled("CandidatePremImage", false);
-                var country = setting.Name.GetExodusCountry();
+                var country = setting.Name.GetNativeCountry();
                 obj.SetSprite("CountryLockImage", country + "_Lock");
             }   
                 

@@ -8,7 +8,7 @@ public static class LocalizationExtensions
     /// Throws unless exactly one country lists the candidate as native, so a candidate shared by
     /// two countries or by none fails here.
     /// </summary>
-    public static string GetExodusCountry(this string candidateName)
+    public static string GetNativeCountry(this string candidateName)
     {
         return StaticSingleton<ResourceManager>.Instance.Profile.PersistentData.Countries
             .Single(country => country.NativeCandidates.Contains(candidateName)).Name;
@@ -50,7 +50,7 @@ public static class LocalizationExtensions
         }
         else
         {
-            return $"Candidate.{GetExodusCountry(name)}.{name}.Name";
+            return $"Candidate.{GetNativeCountry(name)}.{name}.Name";
         }
     }
 
@@ -67,7 +67,7 @@ public static class LocalizationExtensions
         }
         else
         {
-            return $"Candidate.{GetExodusCountry(name)}.{name}.Description";
+            return $"Candidate.{GetNativeCountry(name)}.{name}.Description";
         }
     }
 
