@@ -54,19 +54,17 @@ public class Analytics : IAnalytics
 
         // A handler is added to each reward, so a reward ad after the level logs a completion
         // event.
-        reward.AdBonusSucceed += (rwrd) => RewardAdBonusSucceed(rwrd, session.ChosenLevel);
+        reward.AdBonusSucceed += (adReward) => RewardAdBonusSucceed(adReward, session.ChosenLevel);
     }
 
     public void IntermediateAdVideoCompleted(int levelId)
     {
-        var data = AdEventData("intermediate", levelId);
-        AnalyticsEvent.AdComplete(false, AdNetwork, null, data);
+        AnalyticsEvent.AdComplete(false, AdNetwork, null, AdEventData("intermediate", levelId));
     }
 
     public void IntermediateAdVideoSkipped(int levelId)
     {
-        var data = AdEventData("intermediate", levelId);
-        AnalyticsEvent.AdSkip(false, AdNetwork, null, data);
+        AnalyticsEvent.AdSkip(false, AdNetwork, null, AdEventData("intermediate", levelId));
     }
 
     public void ShopAdVideoCompleted()
@@ -164,8 +162,7 @@ public class Analytics : IAnalytics
 
     private void RewardingAdVideoCompleted(string reason, int? level = null)
     {
-        var data = AdEventData(reason, level);
         // The true flag marks the ad as rewarded, unlike the intermediate ads above.
-        AnalyticsEvent.AdComplete(true, AdNetwork, null, data);
+        AnalyticsEvent.AdComplete(true, AdNetwork, null, AdEventData(reason, level));
     }
 }
