@@ -305,11 +305,11 @@ public class AllCandidatesScroll : MonoBehaviour
         levelImage.color = new Color(1.0f, 1.0f, 1.0f, 0.0f);
 
         // Single throws unless the prefab has exactly one child with each of these names.
-        var lockImage = scrollItem.GetComponentsInChildren<Image>().Single(cntr => cntr.name == "LockImage");
+        var lockImage = scrollItem.GetComponentsInChildren<Image>().Single(child => child.name == "LockImage");
         lockImage.enabled = false;
-        var completeImage = scrollItem.GetComponentsInChildren<Image>().Single(cntr => cntr.name == "LevelCompleteImage");
+        var completeImage = scrollItem.GetComponentsInChildren<Image>().Single(child => child.name == "LevelCompleteImage");
         completeImage.enabled = false;
-        var unlockButton = scrollItem.GetComponentsInChildren<Button>().Single(cntr => cntr.name == "ScrollItemUnlockButton");
+        var unlockButton = scrollItem.GetComponentsInChildren<Button>().Single(child => child.name == "ScrollItemUnlockButton");
         unlockButton.gameObject.SetActive(false);
 
         return scrollItem;

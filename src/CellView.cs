@@ -35,9 +35,9 @@ public class CellView
         // Single throws unless exactly one child Image is named "ContentImage"; the same holds for
         // "ContentCountText" below.
         ContentImage = CellObject.GetComponentsInChildren<Image>()
-            .Single(img => img.name == "ContentImage");
+            .Single(child => child.name == "ContentImage");
         ContentCountText = CellObject.GetComponentsInChildren<TextMeshProUGUI>()
-            .Single(text => text.name == "ContentCountText");
+            .Single(child => child.name == "ContentCountText");
         ContentCountText.enabled = false;
 
         // Subscribes to the cell's content events; Dispose removes these two handlers.

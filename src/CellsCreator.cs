@@ -63,7 +63,7 @@ public class CellsCreator : SingletonBehaviour<CellsCreator>
         // The content image is lifted by one cell height above the cell.
         targetVector.y = cell.GetComponent<RectTransform>().rect.height;
 
-        var contentImage = cell.GetComponentsInChildren<Image>().Single(img => img.name == "ContentImage");
+        var contentImage = cell.GetComponentsInChildren<Image>().Single(child => child.name == "ContentImage");
         contentImage.transform.localPosition = targetVector;
         var profile = Game.instance._profile;
 

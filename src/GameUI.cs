@@ -334,7 +334,7 @@ public class GameUI : SingletonBehaviour<GameUI> {
 
 
         // Single throws unless exactly one child button has this name.
-        var infoButton = FreeVoicesOfferObject.GetComponentsInChildren<Button>().Single(btn => btn.name == "OfferInfoButton");
+        var infoButton = FreeVoicesOfferObject.GetComponentsInChildren<Button>().Single(child => child.name == "OfferInfoButton");
         infoButton.onClick.RemoveAllListeners();
         infoButton.onClick.AddListener(() => {
             Action onInfoPressed = null;
@@ -541,18 +541,18 @@ public class GameUI : SingletonBehaviour<GameUI> {
         cand.GetComponent<Image>().PutSpriteToImage(stat.Name);
         
         cand.GetComponent<Image>().sprite = _resource.GetSprite(stat.Name); 
-        var lockImage = cand.GetComponentsInChildren<Image>().Single(img => img.name == "LockImage");
+        var lockImage = cand.GetComponentsInChildren<Image>().Single(child => child.name == "LockImage");
         lockImage.enabled = false;
-        var unlockButton = cand.GetComponentsInChildren<Button>().Single(btn => btn.name == "ScrollItemUnlockButton");
+        var unlockButton = cand.GetComponentsInChildren<Button>().Single(child => child.name == "ScrollItemUnlockButton");
         unlockButton.gameObject.SetActive(false);
 
         if (_profile.CandidateManager.IsPremiumCandidate(stat.Name)) {
-            var premFrameImage = cand.GetComponentsInChildren<Image>().Single(img => img.name == "PremFrameImage");
+            var premFrameImage = cand.GetComponentsInChildren<Image>().Single(child => child.name == "PremFrameImage");
             premFrameImage.enabled = true;
         }
 
-        var progressFullCandidateImage = cand.GetComponentsInChildren<Image>().Single(img => img.name == "CandidateProgressFullImage");
-        var progressFilledCandidateImage = cand.GetComponentsInChildren<Image>().Single(img => img.name == "CandidateProgressFilledImage");
+        var progressFullCandidateImage = cand.GetComponentsInChildren<Image>().Single(child => child.name == "CandidateProgressFullImage");
+        var progressFilledCandidateImage = cand.GetComponentsInChildren<Image>().Single(child => child.name == "CandidateProgressFilledImage");
 
         // Without stats for this country, the progress bars stay hidden.
         var countryProgress = stat.CountryStats.SingleOrDefault(item => item.Name == country);
@@ -581,21 +581,21 @@ public class GameUI : SingletonBehaviour<GameUI> {
     private GameObject getLockCandidate(CandidateStat stat, string country) {
         var cand = UnityEngine.Object.Instantiate(_resource.GetPrefab("ScrollItemPrefab"));
         cand.GetComponent<Image>().PutSpriteToImage(stat.Name);
-        var lockImage = cand.GetComponentsInChildren<Image>().Single(img => img.name == "LockImage");
+        var lockImage = cand.GetComponentsInChildren<Image>().Single(child => child.name == "LockImage");
         lockImage.enabled = true;
         // A black overlay at 30% alpha dims locked candidates.
         lockImage.color = new Color(0, 0, 0, 0.3f);
 
         if (_profile.CandidateManager.IsPremiumCandidate(stat.Name)) {
-            var premFrameImage = cand.GetComponentsInChildren<Image>().Single(img => img.name == "PremFrameImage");
+            var premFrameImage = cand.GetComponentsInChildren<Image>().Single(child => child.name == "PremFrameImage");
             premFrameImage.enabled = true;
         } else if (!_profile.CandidateManager.IsNativeCandidateForCountry(stat.Name, country)) {
-            var citizenshipImage = cand.GetComponentsInChildren<Image>().Single(img => img.name == "СitizenshipImage");
+            var citizenshipImage = cand.GetComponentsInChildren<Image>().Single(child => child.name == "СitizenshipImage");
             citizenshipImage.enabled = true;
         }
 
         var cost = _profile.CandidateManager.GetCandidateOpeningCostForCountry(stat.Name, country);
-        var unlockButton = cand.GetComponentsInChildren<Button>().Single(btn => btn.name == "ScrollItemUnlockButton");
+        var unlockButton = cand.GetComponentsInChildren<Button>().Single(child => child.name == "ScrollItemUnlockButton");
         unlockButton.enabled = true;
         unlockButton.onClick.AddGameListener(() => {
             var pack = ItemPackFactory.UnlockCandidateSingleItemPack(stat.Candidate.Name, country, cost);
@@ -607,7 +607,7 @@ public class GameUI : SingletonBehaviour<GameUI> {
             }
         });
 
-        var unlockText = cand.GetComponentsInChildren<Text>().Single(t => t.name == "ScrollItemUnlockText");
+        var unlockText = cand.GetComponentsInChildren<Text>().Single(child => child.name == "ScrollItemUnlockText");
         unlockText.text = cost.Voices + " voices";
         return cand;
     }

@@ -125,9 +125,9 @@ public class MarketUI : View
 		// Each Single call throws unless exactly one child carries that name.
 		string spriteName = HelperUI.UnCountableName(pack.Name);
 
-		var _offerSprite = obj.GetComponentsInChildren<Image>().Single(cntr => cntr.name == "OfferSprite");
-		var _offerCount = obj.GetComponentsInChildren<TextMeshProUGUI>().Single(cntr => cntr.name == "OfferCount");
-		var _offerCost = obj.GetComponentsInChildren<TextMeshProUGUI>().Single(cntr => cntr.name == "OfferCost");
+		var _offerSprite = obj.GetComponentsInChildren<Image>().Single(child => child.name == "OfferSprite");
+		var _offerCount = obj.GetComponentsInChildren<TextMeshProUGUI>().Single(child => child.name == "OfferCount");
+		var _offerCost = obj.GetComponentsInChildren<TextMeshProUGUI>().Single(child => child.name == "OfferCost");
 
 		_offerSprite.PutSpriteToImage(spriteName);		
 		_offerSprite.enabled = true;
@@ -250,7 +250,7 @@ public class MarketUI : View
 			return null;
 		}
 
-		Button _buyButton = obj.GetComponentsInChildren<Button>().Single(cntr => cntr.name == "OfferBuyButton");
+		Button _buyButton = obj.GetComponentsInChildren<Button>().Single(child => child.name == "OfferBuyButton");
 		_buyButton.onClick.AddListener(() =>
 		{
 			BuyMarketOffer(pack, obj);
@@ -263,7 +263,7 @@ public class MarketUI : View
 			_gameUi.SetInteractable(true);
 		};
 
-		Button _infoButton = obj.GetComponentsInChildren<Button>().Single(cntr => cntr.name == "OfferInfoButton");
+		Button _infoButton = obj.GetComponentsInChildren<Button>().Single(child => child.name == "OfferInfoButton");
 		_infoButton.onClick.AddListener(() =>
 		{
 			Action onClosePopUp = null;
@@ -412,15 +412,15 @@ public class MarketUI : View
 		{
 			GameObject obj = Instantiate("OfferPrefab");
 
-			var previewImg = obj.GetComponentsInChildren<Image>().Single(cntr => cntr.name == "OfferSprite");
+			var previewImg = obj.GetComponentsInChildren<Image>().Single(child => child.name == "OfferSprite");
 			previewImg.PutSpriteToImage(stat.Name);
 
-			var _buyButton = obj.GetComponentsInChildren<Button>().Single(cntr => cntr.name == "OfferBuyButton");
+			var _buyButton = obj.GetComponentsInChildren<Button>().Single(child => child.name == "OfferBuyButton");
 			_buyButton.gameObject.SetActive(false);
 
 			// Looks up a legacy Text component, unlike UpdateOfferObject, which uses
 			// TextMeshProUGUI.
-			var _offerCount = obj.GetComponentsInChildren<Text>().Single(cntr => cntr.name == "OfferCount");
+			var _offerCount = obj.GetComponentsInChildren<Text>().Single(child => child.name == "OfferCount");
 			_offerCount.enabled = false;
 
 			if( previewImg.GetComponent<Button>() != null )
